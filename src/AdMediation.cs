@@ -105,7 +105,7 @@ public class AdMediation : SingletonMonoBehaviour<AdMediation>
 	public void LoadStart()
 	{
 		string adUnitId = "unexpected_platform";
-		if (SingletonMonoBehaviour<CommonData>.Instance.m_eLang == CommonData.eLANG_LIST.JA)
+		if (SingletonMonoBehaviour<CommonData>.Instance.m_eLang == CommonData.eLANG_LIST.JAPANESE)
 		{
 			// 日本
 			adUnitId = "YOUR_REWARD_AD_UNIT_ID_JA";

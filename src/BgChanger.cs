@@ -76,7 +76,7 @@ public class BgChanger : MonoBehaviour
                 break;
             case eSTEP_LIST.WAIT:
                 FadeBoard fadewait = m_CommonData.GetFadeBoard();
-                if (fadewait.GetState() == FadeBoard.eSTATE_LIST.FINISH)
+                if (fadewait.GetState() == FadeBoard.eSTEP_LIST.NONE)
                 {
                     // The countdown only starts after the fade-out finishes, so the swap happens
                     // while the screen is black.
@@ -122,7 +122,7 @@ public class BgChanger : MonoBehaviour
             case eSTEP_LIST.FADEIN:
                 FadeBoard fadein = m_CommonData.GetFadeBoard();
 
-                if (fadein.GetState() == FadeBoard.eSTATE_LIST.FINISH)
+                if (fadein.GetState() == FadeBoard.eSTEP_LIST.NONE)
                 {
                     m_eStep = eSTEP_LIST.NONE;
                 }

@@ -102,7 +102,7 @@ public class CGGallery : MonoBehaviour
                 break;
             case eSTEP_LIST.FADEWAIT:
                 //フェードインが終わるのを待つ状態
-                if (m_FadeBoard == null || m_FadeBoard.GetState() == FadeBoard.eSTATE_LIST.NONE)
+                if (m_FadeBoard == null || m_FadeBoard.GetState() == FadeBoard.eSTEP_LIST.NONE)
                 {
                     m_eStep = eSTEP_LIST.KEYWAIT;
                 }
@@ -111,7 +111,7 @@ public class CGGallery : MonoBehaviour
                 break;
             case eSTEP_LIST.FADEOUT:
                 //フェードアウト開始チェック
-                if (m_FadeBoard == null || m_FadeBoard.GetState() == FadeBoard.eSTATE_LIST.NONE)
+                if (m_FadeBoard == null || m_FadeBoard.GetState() == FadeBoard.eSTEP_LIST.NONE)
                 {
                     m_eStep = eSTEP_LIST.CHANGE_SCENE;
                 }
@@ -142,9 +142,9 @@ public class CGGallery : MonoBehaviour
                         case eCOL_LIST.STAGE04:
                         case eCOL_LIST.STAGE05:
                         case eCOL_LIST.STAGE06:
-                            // The eSCENE_LIST values STAGE01 to STAGE06 must be consecutive. For
-                            // example, index 2 gives STAGE01 + 2.
-                            m_eNextScene = (CommonData.eSCENE_LIST)((int)CommonData.eSCENE_LIST.STAGE01 + i);
+                            // The eSCENE_LIST values CLEAR01 to CLEAR06 must be consecutive. For
+                            // example, index 2 gives CLEAR01 + 2.
+                            m_eNextScene = (CommonData.eSCENE_LIST)((int)CommonData.eSCENE_LIST.CLEAR01 + i);
                             break;
                         case eCOL_LIST.STAGE01_EX:
                         case eCOL_LIST.STAGE02_EX:
@@ -153,8 +153,8 @@ public class CGGallery : MonoBehaviour
                         case eCOL_LIST.STAGE05_EX:
                         case eCOL_LIST.STAGE06_EX:
                             // The EX scenes must also be consecutive. STAGE03_EX is index 8,
-                            // giving STAGE01_EX + 2.
-                            m_eNextScene = (CommonData.eSCENE_LIST)((int)CommonData.eSCENE_LIST.STAGE01_EX + (i - (int)eCOL_LIST.STAGE01_EX));
+                            // giving OMAKE01 + 2.
+                            m_eNextScene = (CommonData.eSCENE_LIST)((int)CommonData.eSCENE_LIST.OMAKE01 + (i - (int)eCOL_LIST.STAGE01_EX));
                             break;
                         case eCOL_LIST.ENDING:
                             // Only the ending and all-clear fade the BGM out; the stages and the

@@ -13,7 +13,7 @@ public class ChangeLangTex : MonoBehaviour
         CommonData common = kanriObj.GetComponent<CommonData>();
 
         // Japanese uses the sprites as authored; other languages load replacements.
-        if (common.m_eLang != CommonData.eLANG_LIST.JA)
+        if (common.m_eLang != CommonData.eLANG_LIST.JAPANESE)
         {
             SpriteRenderer sprite = GetComponentInChildren<SpriteRenderer>();
 

@@ -103,7 +103,7 @@ public class ClearStory : MonoBehaviour
                 break;
             case eSTEP_LIST.FADEOUT:
                 FadeBoard fadeoutwait = m_CommonData.GetFadeBoard();
-                if (fadeoutwait.GetState() == FadeBoard.eSTATE_LIST.FINISH)
+                if (fadeoutwait.GetState() == FadeBoard.eSTEP_LIST.NONE)
                 {
                     m_eStep = eSTEP_LIST.CHANGE_SCENE;
                 }

@@ -77,7 +77,7 @@ public class EndingEvent : MonoBehaviour {
 			// フェード終了待ち
 			case eSTEP_LIST.FADEWAIT:
 				// A missing fade board counts as finished so the sequence never stalls here.
-				if (m_FadeBoard == null || m_FadeBoard.GetState() == FadeBoard.eSTATE_LIST.NONE) {
+				if (m_FadeBoard == null || m_FadeBoard.GetState() == FadeBoard.eSTEP_LIST.NONE) {
 					m_Time = m_WaitBgmTime;
 
 					// Animations start only once the fade-in has ended, so they are not played
@@ -116,7 +116,7 @@ public class EndingEvent : MonoBehaviour {
 				break;
 			// フェードアウト待ち
 			case eSTEP_LIST.FADEOUT:
-				if (m_FadeBoard == null || m_FadeBoard.GetState() == FadeBoard.eSTATE_LIST.NONE) {
+				if (m_FadeBoard == null || m_FadeBoard.GetState() == FadeBoard.eSTEP_LIST.NONE) {
 					m_Time = m_EndFadeWaitTime;
 					m_eStep = eSTEP_LIST.FADEAFTER_WAIT;
 				}

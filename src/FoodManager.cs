@@ -33,8 +33,8 @@ public class FoodManager : MonoBehaviour
 	{
 		//食べ物をリストに保存
 		List<ItemData> foodList = new List<ItemData>(m_ItemManager.m_ItemArray);
-		// Counts the food items currently held, types FOOD1 through FOOD6.
-		foodList = foodList.FindAll(val => val != null && ItemData.eTYPE_LIST.FOOD1 <= val.m_Type && val.m_Type <= ItemData.eTYPE_LIST.FOOD6);
+		// Counts the food items currently held, types COOK1 through COOK6.
+		foodList = foodList.FindAll(val => val != null && ItemData.eTYPE_LIST.COOK1 <= val.m_Type && val.m_Type <= ItemData.eTYPE_LIST.COOK6);
 
 		//ネズミの数取得
 		int setMouseCount = 0;
@@ -59,9 +59,9 @@ public class FoodManager : MonoBehaviour
 		{
 			for(int i = 0;i<m_ColiderList.Count;i++)
 			{
-				// Collider i stands for type FOOD1 + i, so m_ColiderList must follow the food enum
+				// Collider i stands for type COOK1 + i, so m_ColiderList must follow the food enum
 				// order; a collider whose food is held stays as it was.
-				ItemData val = foodList.Find(value => (int)value.m_Type == ((int)ItemData.eTYPE_LIST.FOOD1 + i));
+				ItemData val = foodList.Find(value => (int)value.m_Type == ((int)ItemData.eTYPE_LIST.COOK1 + i));
 				if (val == null)
 				{
 					m_ColiderList[i].enabled = true;

@@ -83,7 +83,7 @@ public class GimmickMouseManager : GimmickBase, IPointerClickHandler
 				break;
 			case eSUBSTEP_LIST.FADEWAIT1:
 				// Each wait continues once the fade board is idle again.
-				if(m_FadeBoard.GetState() == FadeBoard.eSTATE_LIST.NONE)
+				if(m_FadeBoard.GetState() == FadeBoard.eSTEP_LIST.NONE)
 				{
 					m_eSubStep = eSUBSTEP_LIST.CHANGE;
 				}
@@ -103,7 +103,7 @@ public class GimmickMouseManager : GimmickBase, IPointerClickHandler
 				m_eSubStep = eSUBSTEP_LIST.FADEWAIT2;
 				break;
 			case eSUBSTEP_LIST.FADEWAIT2:
-				if (m_FadeBoard.GetState() == FadeBoard.eSTATE_LIST.NONE)
+				if (m_FadeBoard.GetState() == FadeBoard.eSTEP_LIST.NONE)
 				{
 					//成功時に不要なオブジェクトを表示に戻す
 					foreach (GameObject sucObj in m_SucInvalidList)
@@ -182,7 +182,7 @@ public class GimmickMouseManager : GimmickBase, IPointerClickHandler
 		ItemData selectItem = m_ItemManager.GetSelect();
 
 		//食べ物タイプの場合食べさせおうとする
-		if(selectItem && ItemData.eTYPE_LIST.FOOD1 <= selectItem.m_Type && selectItem.m_Type <= ItemData.eTYPE_LIST.FOOD6)
+		if(selectItem && ItemData.eTYPE_LIST.COOK1 <= selectItem.m_Type && selectItem.m_Type <= ItemData.eTYPE_LIST.COOK6)
 		{
 			//親のオブジェクトを取得
 			GameObject parentObj = eventData.pointerEnter.transform.parent.gameObject;
@@ -210,7 +210,7 @@ public class GimmickMouseManager : GimmickBase, IPointerClickHandler
 				}
 
 				//食べ物を生成して表示
-				int nSetNum = (int)selectItem.m_Type - (int)ItemData.eTYPE_LIST.FOOD1;
+				int nSetNum = (int)selectItem.m_Type - (int)ItemData.eTYPE_LIST.COOK1;
 				GameObject foodGm = Instantiate(m_FoodPrefabList[nSetNum]);
 				foodGm.transform.SetParent(mouse.m_FoodPos.transform, false);
 			}

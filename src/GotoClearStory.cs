@@ -97,7 +97,7 @@ public class GotoClearStory : MonoBehaviour
                     FadeBoard fadeBoard = m_CommonData.GetFadeBoard();
 
                     //フェードが終わったら
-                    if (fadeBoard.GetState() == FadeBoard.eSTATE_LIST.END)
+                    if (fadeBoard.GetState() == FadeBoard.eSTEP_LIST.END)
                     {
                         m_eStep = eSTEP_LIST.END;
                     }

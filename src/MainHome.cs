@@ -345,7 +345,7 @@ public class MainHome : MonoBehaviour, IPointerClickHandler {
 			// フェードイン終了待ち
 			case eSTEP_LIST.FADEIN_WAIT:
 				FadeBoard fade_board = m_CommonData.GetFadeBoard();
-				if( fade_board.GetState() == FadeBoard.eSTATE_LIST.NONE ) {
+				if( fade_board.GetState() == FadeBoard.eSTEP_LIST.NONE ) {
 					// 改装物
 					if( m_AnimItemIndex >= 0 && m_AnimItemIndex < m_ItemList.Count ) {
 						m_ItemList[m_AnimItemIndex].SetActive( true );
@@ -386,7 +386,7 @@ public class MainHome : MonoBehaviour, IPointerClickHandler {
 			// フェードアウト終了待ち
 			case eSTEP_LIST.WAIT:
 				FadeBoard fade = m_CommonData.GetFadeBoard();
-				if ( fade.GetState() == FadeBoard.eSTATE_LIST.NONE ) {
+				if ( fade.GetState() == FadeBoard.eSTEP_LIST.NONE ) {
 					m_eStep = eSTEP_LIST.CHANGE_SCENE;
 				}
 				break;
@@ -423,7 +423,7 @@ public class MainHome : MonoBehaviour, IPointerClickHandler {
 			TouchWindow target = m_WindowList.Find( val => val.gameObject == eventData.pointerEnter );
 			if( target ) {
 				CommonData.eWINDOW_STATE_LIST state = m_CommonData.GetWindowState( target.m_StageNo );
-				if( state != CommonData.eWINDOW_STATE_LIST.LOCKED ) {
+				if( state != CommonData.eWINDOW_STATE_LIST.CLOSE ) {
 					// The first tap on a window selects it and shows its name. A second tap on the
 					// same window enters the stage.
 					if( m_NowSelNo == target.m_StageNo ) {
@@ -435,7 +435,7 @@ public class MainHome : MonoBehaviour, IPointerClickHandler {
 
 							// 名前差し替え
 							int nameIndex = target.m_StageNo - 1;
-							if( m_CommonData.m_eLang == CommonData.eLANG_LIST.JP ) {
+							if( m_CommonData.m_eLang == CommonData.eLANG_LIST.JAPANESE ) {
 								m_StageNameSprite.sprite = m_StageSpriteList[nameIndex];
 							} else {
 								m_StageNameSprite.sprite = m_StageSpriteListEn[nameIndex];
@@ -492,8 +492,8 @@ public class MainHome : MonoBehaviour, IPointerClickHandler {
 
 	// 会話シーンへ
 	public void ChangeScene( int no ) {
-		// Window scenes must be consecutive in the enum. For example, no = 3 gives WINDOW1 + 2.
-		m_eNextScene = ( CommonData.eSCENE_LIST )( CommonData.eSCENE_LIST.WINDOW1 + ( no - 1 ) );
+		// Window scenes must be consecutive in the enum. For example, no = 3 gives STAGE01 + 2.
+		m_eNextScene = ( CommonData.eSCENE_LIST )( CommonData.eSCENE_LIST.STAGE01 + ( no - 1 ) );
 
 		m_eStep = eSTEP_LIST.FADE_OUT;
 
@@ -570,7 +570,7 @@ public class MainHome : MonoBehaviour, IPointerClickHandler {
 			//ステージ名置き換え
 			int nameIndex = m_NowSelNo - 1;
 			if( nameIndex < m_StageSpriteList.Count ) {
-				if( m_CommonData.m_eLang == CommonData.eLANG_LIST.JP ) {
+				if( m_CommonData.m_eLang == CommonData.eLANG_LIST.JAPANESE ) {
 					m_StageNameSprite.sprite = m_StageSpriteList[nameIndex];
 				} else {
 					m_StageNameSprite.sprite = m_StageSpriteListEn[nameIndex];

@@ -33,7 +33,7 @@ public class OptionButton : MonoBehaviour {
 	{
 		// This needs a "Common"-tagged object found in Start. Otherwise m_CommonData is null here.
 		FadeBoard fade = m_CommonData.GetFadeBoard();
-		if ( fade.GetState() == FadeBoard.eSTATE_LIST.NONE )
+		if ( fade.GetState() == FadeBoard.eSTEP_LIST.NONE )
 		{
 			SceneManager.LoadScene ("Option",LoadSceneMode.Additive);
 		}

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityEngine.Purchasing.Extension;
-using UnityEngine.Purchasing.Security;
 using UnityEngine.Purchasing;
 
 /// <summary>
@@ -330,7 +328,7 @@ public class OptionMain : MonoBehaviour {
 				FadeBoard fade = m_CommonData.GetFadeBoard();
 				// Waits until the fade reports NONE, meaning it is finished, before leaving for
 				// HOME.
-				if ( fade.GetState() == FadeBoard.eSTATE_LIST.NONE )
+				if ( fade.GetState() == FadeBoard.eSTEP_LIST.NONE )
 				{
 					// HOMEへ戻るときは新しく入ったのフラグを消してしまう
 					m_CommonData.m_IsNewStage = false;
@@ -668,6 +666,15 @@ public class OptionMain : MonoBehaviour {
 			button.interactable = true;
 		}
 
+	}
+	//--------------------------------------------------------.
+	//. 購入完了（IAPButtonから）
+	//--------------------------------------------------------.
+	public void OnPurchaseComplete( Product product )
+	{
+		m_CommonData.m_IsAdRelease = true;
+		m_CommonData.Save();
+		SingletonMonoBehaviour<AdMob>.Instance.HideBanner();
 	}
 
 	//--------------------------------------------------------.
