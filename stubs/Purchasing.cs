@@ -48,7 +48,7 @@ namespace UnityEngine.Purchasing
 		public OnPurchaseCompletedEvent onPurchaseComplete = new OnPurchaseCompletedEvent();
 		public OnPurchaseFailedEvent onPurchaseFailed = new OnPurchaseFailedEvent();
 
-		private bool m_Pending;
+		[System.NonSerialized] private bool m_Pending;
 
 		void Awake()
 		{

@@ -142,14 +142,13 @@ namespace UnityEngine
 		{
 			get
 			{
-				CultureInfo c = CultureInfo.CurrentUICulture;
-				string n = c.Name;
+				string n = CultureInfo.CurrentUICulture.Name;
 				if( n.StartsWith( "ja" ) ) { return SystemLanguage.Japanese; }
 				if( n.StartsWith( "zh-Hant" ) || n == "zh-TW" || n == "zh-HK" || n == "zh-MO" ) { return SystemLanguage.ChineseTraditional; }
 				if( n.StartsWith( "zh-Hans" ) || n == "zh-CN" || n == "zh-SG" ) { return SystemLanguage.ChineseSimplified; }
 				if( n.StartsWith( "zh" ) ) { return SystemLanguage.Chinese; }
 				if( n.StartsWith( "ko" ) ) { return SystemLanguage.Korean; }
-				if( n.StartsWith( "en" ) || c.TwoLetterISOLanguageName == "iv" ) { return SystemLanguage.English; }
+				if( n.StartsWith( "en" ) ) { return SystemLanguage.English; }
 				return SystemLanguage.Unknown;
 			}
 		}

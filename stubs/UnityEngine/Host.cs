@@ -118,7 +118,7 @@ namespace UnityEngine
 			List<Behaviour> all = s_Objects.OfType<Behaviour>().ToList();
 			foreach( Behaviour b in all )
 			{
-				if( b.m_Awoken && !b.m_Started && b.isActiveAndEnabled )
+				if( b.m_Awoken && !b.m_Started && !b.m_Doomed && b.isActiveAndEnabled )
 				{
 					b.m_Started = true;
 					Call( b, "Start" );
