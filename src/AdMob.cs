@@ -112,8 +112,8 @@ public class AdMob : SingletonMonoBehaviour<AdMob>
 				// リトライ
 				RequestBanner();
 				m_RetryNum++;
-				// Gives up after more than ten retries spaced three seconds apart.
-				if (m_RetryNum > 10)
+				// Gives up after ten retries spaced three seconds apart.
+				if (m_RetryNum >= 10)
 				{
 					// １０回リトライしても取れない場合終了
 					m_eStep = eSTEP_LIST.FAIL;

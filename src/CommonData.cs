@@ -688,8 +688,8 @@ public class CommonData : SingletonMonoBehaviour<CommonData>
 	//Buttonのテクスチャの置き換え
 	public void ChangeButtonTex(string path, GameObject obj)
 	{
-		Image image = obj.GetComponentInChildren<Image>();
-		Button button = obj.GetComponentInChildren<Button>();
+		Image image = obj.GetComponentInChildren<Image>(true);
+		Button button = obj.GetComponentInChildren<Button>(true);
 
 		string myPath = GetLanguageFolderName() + path;
 
