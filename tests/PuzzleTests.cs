@@ -427,7 +427,7 @@ public class PuzzleTests : GameTest
 			g.m_SelSe = Se( "se_pick" );
 			g.m_MoveSe = Se( "se_place" );
 			g.m_BackObj = Part( "ChessBack" );
-			g.m_CheckList.Add( s.Root.transform.Find( "After" ).gameObject );
+			g.m_CheckList.Add( Array.Find( s.Root.GetComponentsInChildren<Transform>( true ), t => t.name == "After" ).gameObject );
 		} );
 	}
 

@@ -93,10 +93,7 @@ namespace UnityEngine
 		public void SetBool( string name, bool value ) { m_Params[StringToHash( name )] = value; }
 		/// <summary>Reads a bool or a trigger that is set.</summary>
 		public bool GetBool( string name ) { object v; return m_Params.TryGetValue( StringToHash( name ), out v ) && (bool)v; }
-		public void SetFloat( string name, float value ) { m_Params[StringToHash( name )] = value; }
-		public float GetFloat( string name ) { object v; return m_Params.TryGetValue( StringToHash( name ), out v ) ? (float)v : 0.0f; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo( int layerIndex ) { return new AnimatorStateInfo(); }
-		public void Play( string stateName ) { Host.Print( "[animator] " + name + " plays " + stateName ); }
 	}
 
 	public class StateMachineBehaviour : ScriptableObject
@@ -145,7 +142,6 @@ namespace UnityEngine
 			string v;
 			return Values.TryGetValue( key, out v ) ? float.Parse( v, System.Globalization.CultureInfo.InvariantCulture ) : defaultValue;
 		}
-		public static bool HasKey( string key ) { return Values.ContainsKey( key ); }
 		public static void DeleteAll() { Values.Clear(); }
 		public static void Save()
 		{

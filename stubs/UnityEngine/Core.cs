@@ -7,20 +7,10 @@ using System.Net.NetworkInformation;
 
 namespace UnityEngine
 {
-	public struct Vector2
-	{
-		public float x, y;
-		public Vector2( float x, float y ) { this.x = x; this.y = y; }
-		public static implicit operator Vector3( Vector2 v ) { return new Vector3( v.x, v.y, 0.0f ); }
-		public static implicit operator Vector2( Vector3 v ) { return new Vector2( v.x, v.y ); }
-		public override string ToString() { return "(" + x + ", " + y + ")"; }
-	}
-
 	public struct Vector3
 	{
 		public float x, y, z;
 		public Vector3( float x, float y, float z ) { this.x = x; this.y = y; this.z = z; }
-		public Vector3( float x, float y ) : this( x, y, 0.0f ) { }
 		public static Vector3 zero { get { return new Vector3( 0, 0, 0 ); } }
 		public static Vector3 one { get { return new Vector3( 1, 1, 1 ); } }
 		public static Vector3 operator +( Vector3 a, Vector3 b ) { return new Vector3( a.x + b.x, a.y + b.y, a.z + b.z ); }
@@ -38,7 +28,6 @@ namespace UnityEngine
 			return new Vector3( b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z );
 		}
 		public static Vector3 Lerp( Vector3 a, Vector3 b, float t ) { t = Mathf.Clamp01( t ); return a + ( b - a ) * t; }
-		public override string ToString() { return "(" + x.ToString( "0.00" ) + ", " + y.ToString( "0.00" ) + ", " + z.ToString( "0.00" ) + ")"; }
 	}
 
 	public struct Color
@@ -47,21 +36,18 @@ namespace UnityEngine
 		public Color( float r, float g, float b, float a = 1.0f ) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public static Color white { get { return new Color( 1, 1, 1, 1 ); } }
 		public static Color black { get { return new Color( 0, 0, 0, 1 ); } }
-		public override string ToString() { return "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")"; }
 	}
 
 	public static class Mathf
 	{
 		public static float Abs( float f ) { return Math.Abs( f ); }
 		public static float Clamp01( float v ) { return v < 0 ? 0 : v > 1 ? 1 : v; }
-		public static float Clamp( float v, float min, float max ) { return v < min ? min : v > max ? max : v; }
 	}
 
 	public static class Random
 	{
 		static System.Random s_Random = new System.Random();
 		public static int Range( int min, int max ) { return max <= min ? min : s_Random.Next( min, max ); }
-		public static float Range( float min, float max ) { return min + (float)s_Random.NextDouble() * ( max - min ); }
 	}
 
 	public struct Keyframe
@@ -97,17 +83,8 @@ namespace UnityEngine
 	{
 		public static float timeScale = 1.0f;
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
-		public static float time { get; private set; }
-		public static int frameCount { get; private set; }
-		internal static void BeginFrame( float dt )
-		{
-			unscaledDeltaTime = dt;
-			deltaTime = dt * timeScale;
-			time += deltaTime;
-			frameCount++;
-		}
-		internal static void Reset() { timeScale = 1.0f; deltaTime = unscaledDeltaTime = time = 0; frameCount = 0; }
+		internal static void BeginFrame( float dt ) { deltaTime = dt * timeScale; }
+		internal static void Reset() { timeScale = 1.0f; deltaTime = 0; }
 	}
 
 	/// <summary>The pointer that the host presses, moves and releases; down and up last one frame.</summary>

@@ -327,7 +327,6 @@ namespace UnityEngine
 			map[src.transform] = go.transform;
 			go.m_ActiveSelf = src.m_ActiveSelf;
 			go.tag = src.tag;
-			go.layer = src.layer;
 			if( parent != null ) { go.transform.m_Parent = parent; parent.m_Children.Add( go.transform ); }
 			go.transform.m_LocalPosition = src.transform.m_LocalPosition;
 			go.transform.m_LocalScale = src.transform.m_LocalScale;
@@ -452,7 +451,7 @@ namespace UnityEngine
 				Print( "[input] " + what + " on " + ( target ? target.name : "nothing" ) + ": nothing to hit there" );
 				return false;
 			}
-			PointerEventData data = new PointerEventData( null ) { pointerEnter = target, position = Input.mousePosition };
+			PointerEventData data = new PointerEventData( null ) { pointerEnter = target };
 			for( Transform t = target.transform; t != null; t = t.m_Parent )
 			{
 				List<T> handlers = t.m_GameObject.m_Components.Where( c => c is T && ( !( c is Behaviour ) || ( (Behaviour)c ).isActiveAndEnabled ) ).Cast<T>().ToList();

@@ -62,7 +62,6 @@ namespace UnityEngine
 		Transform m_Transform;
 
 		public string tag = "Untagged";
-		public int layer;
 
 		public GameObject() : this( "New Game Object" ) { }
 		public GameObject( string name, params Type[] components )
@@ -89,8 +88,6 @@ namespace UnityEngine
 			m_ActiveSelf = value;
 			Host.ActivationChanged( this, before );
 		}
-
-		public bool CompareTag( string t ) { return tag == t; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent( typeof( T ) ); }
 		public Component AddComponent( Type type )
@@ -120,20 +117,9 @@ namespace UnityEngine
 			list.AddRange( go.m_Components.OfType<T>() );
 			foreach( Transform child in go.m_Transform.m_Children.ToArray() ) { Collect( child.m_GameObject, includeInactive, list ); }
 		}
-		public T GetComponentInParent<T>()
-		{
-			for( Transform t = m_Transform; t != null; t = t.m_Parent )
-			{
-				T c = t.m_GameObject.GetComponent<T>();
-				if( c != null ) { return c; }
-			}
-			return default( T );
-		}
 
 		public static GameObject Find( string name ) { return Host.ActiveGameObjects().FirstOrDefault( g => g.m_Name == name ); }
 		public static GameObject FindGameObjectWithTag( string tag ) { return Host.ActiveGameObjects().FirstOrDefault( g => g.tag == tag ); }
-		public static GameObject FindWithTag( string tag ) { return FindGameObjectWithTag( tag ); }
-		public static GameObject[] FindGameObjectsWithTag( string tag ) { return Host.ActiveGameObjects().Where( g => g.tag == tag ).ToArray(); }
 	}
 
 	public class Component : Object
@@ -148,7 +134,6 @@ namespace UnityEngine
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>( bool includeInactive = false ) { return m_GameObject.GetComponentInChildren<T>( includeInactive ); }
 		public T[] GetComponentsInChildren<T>( bool includeInactive = false ) { return m_GameObject.GetComponentsInChildren<T>( includeInactive ); }
-		public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
 	}
 
 	public class Behaviour : Component
@@ -171,10 +156,7 @@ namespace UnityEngine
 		public bool isActiveAndEnabled { get { return m_Enabled && !m_Destroyed && m_GameObject.activeInHierarchy; } }
 	}
 
-	public class MonoBehaviour : Behaviour
-	{
-		public static void print( object message ) { Debug.Log( message ); }
-	}
+	public class MonoBehaviour : Behaviour { }
 
 	public class ScriptableObject : Object { }
 
@@ -189,13 +171,10 @@ namespace UnityEngine
 		public Transform parent { get { return m_Parent; } set { SetParent( value ); } }
 		public Transform root { get { Transform t = this; while( t.m_Parent != null ) { t = t.m_Parent; } return t; } }
 		public int childCount { get { return m_Children.Count; } }
-		public Transform GetChild( int index ) { return m_Children[index]; }
 		public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
-		public Transform Find( string n ) { return m_Children.FirstOrDefault( c => c.name == n ); }
 
 		public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
 		public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-		public Vector3 localEulerAngles { get { return m_LocalEuler; } set { m_LocalEuler = value; } }
 		public Vector3 lossyScale { get { return m_Parent == null ? m_LocalScale : Vector3.Scale( m_Parent.lossyScale, m_LocalScale ); } }
 		public Vector3 position
 		{
@@ -225,6 +204,4 @@ namespace UnityEngine
 			Host.ActivationChanged( m_GameObject, before );
 		}
 	}
-
-	public class RectTransform : Transform { }
 }

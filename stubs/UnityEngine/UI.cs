@@ -60,7 +60,6 @@ namespace UnityEngine.EventSystems
 		public PointerEventData( EventSystem eventSystem ) : base( eventSystem ) { }
 		/// <summary>The object under the pointer: the one tapped.</summary>
 		public GameObject pointerEnter;
-		public Vector2 position;
 	}
 
 	public interface IEventSystemHandler { }
@@ -168,8 +167,5 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine
 {
-	public class AsyncOperation
-	{
-		public bool isDone { get { return true; } }
-	}
+	public class AsyncOperation { }
 }
