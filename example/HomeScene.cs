@@ -18,12 +18,18 @@ public static class HomeScene
 
 	public static void Build()
 	{
+		BuildShared();
+		BuildMainHome();
+	}
+
+	/// <summary>What every scene holds: the camera, the common object, the sound manager and the ads.</summary>
+	public static void BuildShared()
+	{
 		BuildCamera();
 		BuildCommon();
 		BuildSound();
 		new GameObject( "AdMob", typeof( AdMob ) );
 		new GameObject( "AdMediation", typeof( AdMediation ) );
-		BuildMainHome();
 	}
 
 	// ------------------------------------------------------------ shared parts

@@ -45,11 +45,7 @@ public class StageScene
 	static StageScene Build( int stageNo )
 	{
 		StageScene s = new StageScene();
-		HomeScene.BuildCamera();
-		HomeScene.BuildCommon();
-		HomeScene.BuildSound();
-		new GameObject( "AdMob", typeof( AdMob ) );
-		new GameObject( "AdMediation", typeof( AdMediation ) );
+		HomeScene.BuildShared();
 
 		s.Root = new GameObject( "Stage", typeof( MainStage01 ) );
 		s.Main = s.Root.GetComponent<MainStage01>();

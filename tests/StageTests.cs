@@ -44,6 +44,17 @@ public class StageTests : GameTest
 		Touch<TouchEvent>( parent, "Exit" ).m_UseVisiblePartObj.Add( clear );
 	}
 
+	/// <summary>A drag of 192 screen pixels to the left at screen height y, then release.</summary>
+	static void Drag( float y )
+	{
+		Host.PointerDown( new Vector3( 540, y, 0 ) );
+		Host.Frame();
+		Host.PointerMove( new Vector3( 348, y, 0 ) );
+		Run( 0.1f );
+		Host.PointerUp();
+		Host.Frame();
+	}
+
 	// ------------------------------------------------------------ jobs
 
 	[Fact]
@@ -459,20 +470,10 @@ public class StageTests : GameTest
 
 		// a drag outside the bar does nothing; on the bar it scrolls and drops the selection
 		Host.Tap( s.Held( type( 1 ) ).gameObject );
-		Host.PointerDown( new Vector3( 540, 960, 0 ) );
-		Host.Frame();
-		Host.PointerMove( new Vector3( 348, 960, 0 ) );
-		Run( 0.1f );
-		Host.PointerUp();
-		Host.Frame();
+		Drag( 960 );
 		Assert.Equal( 1.75f, icons.transform.localPosition.x, 3 );
 		Assert.NotNull( bar.GetSelect() );
-		Host.PointerDown( new Vector3( 540, 100, 0 ) );
-		Host.Frame();
-		Host.PointerMove( new Vector3( 348, 100, 0 ) );
-		Run( 0.1f );
-		Host.PointerUp();
-		Host.Frame();
+		Drag( 100 );
 		Assert.Equal( 0.95f, icons.transform.localPosition.x, 3 );
 		Assert.True( bar.m_ArrowBack.activeSelf && !bar.m_ArrowNext.activeSelf );
 		Assert.Null( bar.GetSelect() );
