@@ -40,7 +40,7 @@ public class FoodManager : MonoBehaviour
 		int setMouseCount = 0;
 		foreach(GameObject gmObj in m_MouseList)
 		{
-			if(gmObj.activeSelf)
+			if(gmObj && gmObj.activeSelf)
 			{
 				setMouseCount++;
 			}

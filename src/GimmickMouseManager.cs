@@ -187,7 +187,7 @@ public class GimmickMouseManager : GimmickBase, IPointerClickHandler
 			//親のオブジェクトを取得
 			GameObject parentObj = eventData.pointerEnter.transform.parent.gameObject;
 			//親のオブジェクトとイコールなマウスを検索
-			GimmickMouse mouse = m_MouseList.Find(val => val.gameObject == parentObj);
+			GimmickMouse mouse = m_MouseList.Find(val => val && val.gameObject == parentObj);
 
 			//食べ中じゃない、且つある程度入力チェックに通った場合
 			if(!IsEating() && (mouse && mouse.IsEat()))

@@ -628,24 +628,30 @@ public class PuzzleTests : GameTest
 
 	// ------------------------------------------------------------ feeding the mice
 
+	/// <summary>
+	/// The child, the mother and the father; a hungry mouse that eats its right food leaves at the
+	/// end of its eat clip, while its full and shadow objects stay.
+	/// </summary>
 	void Mice()
 	{
 		Puzzle<GimmickMouseManager>( g =>
 		{
 			FoodManager foods = HomeScene.Child( m_Board, "Foods", typeof( FoodManager ) ).GetComponent<FoodManager>();
-			for( int i = 0; i < 2; i++ )
+			for( int i = 0; i < 3; i++ )
 			{
 				GimmickMouse mouse = HomeScene.Child( m_Board, "Mouse" + i, typeof( Animator ), typeof( GimmickMouse ) ).GetComponent<GimmickMouse>();
 				HomeScene.Touchable( mouse.gameObject, "Body" + i );
 				mouse.m_FoodPos = HomeScene.Child( mouse.gameObject, "Plate" + i );
-				mouse.m_FullObj = HomeScene.Child( mouse.gameObject, "Full" + i );
+				mouse.m_FullObj = HomeScene.Child( m_Board, "Full" + i );
 				mouse.m_FullObj.SetActive( false );
-				mouse.m_ShadowObj = HomeScene.Child( mouse.gameObject, "Shadow" + i );
+				mouse.m_ShadowObj = HomeScene.Child( m_Board, "Shadow" + i );
 				mouse.m_AnsType = ItemData.eTYPE_LIST.COOK1 + i;
 				mouse.m_WaitTime = 0.2f;
 				mouse.m_EatSe = Se( "se_eat" );
 				mouse.m_SucSe = Se( "se_yum" );
-				ClipEvent.Add( mouse.GetComponent<Animator>(), 0.3f, "EventChangeObj" ).m_Trigger = "EatTrigger";
+				ClipEvent close = ClipEvent.Add( mouse.GetComponent<Animator>(), 0.2f, "EventDelete" );
+				close.enabled = false;
+				ClipEvent.Add( mouse.GetComponent<Animator>(), 0.3f, () => { ClipEvent.Send( mouse.gameObject, "EventChangeObj" ); close.enabled = true; }, "EatTrigger" );
 				g.m_MouseList.Add( mouse );
 				g.m_FoodPrefabList.Add( HomeScene.Child( s.Prefabs, "Cheese" + i ) );
 				TouchEvent food = HomeScene.Touchable( s.Root, "Food" + i, typeof( TouchEvent ) ).GetComponent<TouchEvent>();
@@ -660,24 +666,29 @@ public class PuzzleTests : GameTest
 	}
 
 	[Fact]
-	public void MiceFedTheirFoodSolve()
+	public void MiceFedInListOrderSolve()
 	{
 		Mice();
-		Assert.True( Find( "Dish0" ) && Find( "Dish1" ) );
-		Tap( "Food0" );
-		CloseWindow();
-		Tap( "Food1" );
-		CloseWindow();
-		Assert.False( Find( "Food0" ).GetComponent<BoxCollider2D>().enabled || GameObject.Find( "Dish0" ) || GameObject.Find( "Dish1" ) );
+		Assert.True( Find( "Dish0" ) && Find( "Dish2" ) );
+		for( int i = 0; i < 3; i++ )
+		{
+			Tap( "Food" + i );
+			CloseWindow();
+		}
+		Assert.False( Find( "Food0" ).GetComponent<BoxCollider2D>().enabled || GameObject.Find( "Dish0" ) || GameObject.Find( "Dish2" ) );
 		Select( ItemData.eTYPE_LIST.COOK1 );
 		Tap( "Body0" );
 		Host.Frame();
 		Assert.True( Printed( "play se_eat" ) && Find( "Plate0" ).transform.childCount == 1 && GameObject.Find( "Back" ) == null );
-		Assert.True( s.Held( ItemData.eTYPE_LIST.COOK1 ) == null && Find( "Food0" ).GetComponent<BoxCollider2D>().enabled && Find( "Dish1" ) );
-		Run( 0.6f );
-		Assert.True( Find( "Full0" ) && Printed( "play se_yum" ) && Find( "Back" ) );
+		Assert.True( s.Held( ItemData.eTYPE_LIST.COOK1 ) == null && Find( "Food0" ).GetComponent<BoxCollider2D>().enabled && Find( "Dish2" ) );
+		Run( 0.8f );
+		Assert.True( Find( "Full0" ) && Printed( "play se_yum" ) && Find( "Back" ) && GameObject.Find( "Mouse0" ) == null );
 		Select( ItemData.eTYPE_LIST.COOK2 );
 		Tap( "Body1" );
+		Run( 0.8f );
+		Assert.True( Find( "Full1" ) && GameObject.Find( "Mouse1" ) == null );
+		Select( ItemData.eTYPE_LIST.COOK3 );
+		Tap( "Body2" );
 		Run( 0.6f );
 		AssertSolved();
 		Run( 1.0f );

@@ -236,6 +236,7 @@ namespace UnityEngine
 
 		internal static void ScheduleDestroy( Object o, float delay )
 		{
+			if( o.m_Destroyed ) { return; }
 			if( delay > 0.0f ) { s_Timed.Add( new KeyValuePair<Object, float>( o, delay ) ); return; }
 			GameObject go = o as GameObject;
 			if( go != null )
@@ -258,16 +259,21 @@ namespace UnityEngine
 			if( go != null )
 			{
 				foreach( Behaviour b in go.GetComponentsInChildren<Behaviour>( true ) ) { Sleep( b ); }
-				foreach( Transform t in go.GetComponentsInChildren<Transform>( true ) )
+				Transform[] tree = go.GetComponentsInChildren<Transform>( true );
+				List<Component> parts = tree.SelectMany( t => t.m_GameObject.m_Components ).ToList();
+				// Every OnDestroy runs before anything in the tree is destroyed.
+				foreach( Behaviour b in parts.OfType<Behaviour>() ) { Bury( b ); }
+				foreach( Component k in parts ) { Kill( k ); }
+				foreach( Transform t in tree )
 				{
-					foreach( Component k in t.m_GameObject.m_Components.ToList() ) { Kill( k ); }
 					t.m_GameObject.m_Destroyed = true;
 					s_Objects.Remove( t.m_GameObject );
 				}
-				if( go.transform.m_Parent != null ) { go.transform.m_Parent.m_Children.Remove( go.transform ); }
+				if( go.m_Transform.m_Parent != null ) { go.m_Transform.m_Parent.m_Children.Remove( go.m_Transform ); }
 			}
 			else if( c != null && !( c is Transform ) )
 			{
+				if( c is Behaviour ) { Bury( (Behaviour)c ); }
 				Kill( c );
 				c.m_GameObject.m_Components.Remove( c );
 			}
@@ -277,14 +283,14 @@ namespace UnityEngine
 			}
 		}
 
+		static void Bury( Behaviour b )
+		{
+			Sleep( b );
+			if( b.m_Awoken && !b.m_Destroyed ) { Call( b, "OnDestroy" ); }
+		}
+
 		static void Kill( Component c )
 		{
-			Behaviour b = c as Behaviour;
-			if( b != null )
-			{
-				Sleep( b );
-				if( b.m_Awoken ) { Call( b, "OnDestroy" ); }
-			}
 			c.m_Destroyed = true;
 			s_Objects.Remove( c );
 		}

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): objects, game objects, components and transforms.
-// Not the engine: nothing is drawn. A destroyed object equals null; Destroy takes effect at the end
-// of the frame; finding skips inactive and doomed objects, oldest first. See README.md.
+// Not the engine: nothing is drawn. A destroyed object equals null and its engine members throw;
+// Destroy takes effect at the end of the frame; finding skips inactive and doomed objects, oldest
+// first. See README.md.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -23,6 +24,11 @@ namespace UnityEngine
 		}
 
 		public int GetInstanceID() { return (int)m_Id; }
+
+		internal void Check()
+		{
+			if( m_Destroyed ) { throw new MissingReferenceException( "The object of type " + GetType().Name + " has been destroyed but you are still trying to access it." ); }
+		}
 
 		static bool IsNull( Object o ) { return ReferenceEquals( o, null ) || o.m_Destroyed; }
 		public static bool operator ==( Object a, Object b )
@@ -54,12 +60,17 @@ namespace UnityEngine
 		public static Object Instantiate( Object original ) { return Host.Clone( original ); }
 	}
 
+	public class MissingReferenceException : SystemException
+	{
+		public MissingReferenceException( string message ) : base( message ) { }
+	}
+
 	public class GameObject : Object
 	{
 		internal List<Component> m_Components = new List<Component>();
 		internal bool m_ActiveSelf = true;
 		internal string m_Scene;
-		Transform m_Transform;
+		internal Transform m_Transform;
 
 		public string tag = "Untagged";
 
@@ -73,16 +84,17 @@ namespace UnityEngine
 			foreach( Type t in components ) { AddComponent( t ); }
 		}
 
-		public Transform transform { get { return m_Transform; } }
+		public Transform transform { get { Check(); return m_Transform; } }
 		public GameObject gameObject { get { return this; } }
-		public bool activeSelf { get { return m_ActiveSelf; } }
+		public bool activeSelf { get { Check(); return m_ActiveSelf; } }
 		public bool activeInHierarchy
 		{
-			get { return m_ActiveSelf && !m_Destroyed && ( m_Transform.m_Parent == null || m_Transform.m_Parent.m_GameObject.activeInHierarchy ); }
+			get { Check(); return m_ActiveSelf && ( m_Transform.m_Parent == null || m_Transform.m_Parent.m_GameObject.activeInHierarchy ); }
 		}
 
 		public void SetActive( bool value )
 		{
+			Check();
 			if( m_ActiveSelf == value ) { return; }
 			List<Behaviour> before = Host.ActiveBehaviours( this );
 			m_ActiveSelf = value;
@@ -101,12 +113,13 @@ namespace UnityEngine
 			return c;
 		}
 
-		public T GetComponent<T>() { return m_Components.OfType<T>().FirstOrDefault(); }
-		public Component GetComponent( Type type ) { return m_Components.FirstOrDefault( c => type.IsInstanceOfType( c ) ); }
-		public T[] GetComponents<T>() { return m_Components.OfType<T>().ToArray(); }
+		public T GetComponent<T>() { Check(); return m_Components.OfType<T>().FirstOrDefault(); }
+		public Component GetComponent( Type type ) { Check(); return m_Components.FirstOrDefault( c => type.IsInstanceOfType( c ) ); }
+		public T[] GetComponents<T>() { Check(); return m_Components.OfType<T>().ToArray(); }
 		public T GetComponentInChildren<T>( bool includeInactive = false ) { return GetComponentsInChildren<T>( includeInactive ).FirstOrDefault(); }
 		public T[] GetComponentsInChildren<T>( bool includeInactive = false )
 		{
+			Check();
 			List<T> list = new List<T>();
 			Collect( this, includeInactive, list );
 			return list.ToArray();
@@ -125,15 +138,15 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		internal GameObject m_GameObject;
-		public GameObject gameObject { get { return m_GameObject; } }
-		public Transform transform { get { return m_GameObject.transform; } }
+		public GameObject gameObject { get { Check(); return m_GameObject; } }
+		public Transform transform { get { Check(); return m_GameObject.transform; } }
 		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
 		public bool CompareTag( string t ) { return m_GameObject.tag == t; }
-		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-		public Component GetComponent( Type type ) { return m_GameObject.GetComponent( type ); }
-		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-		public T GetComponentInChildren<T>( bool includeInactive = false ) { return m_GameObject.GetComponentInChildren<T>( includeInactive ); }
-		public T[] GetComponentsInChildren<T>( bool includeInactive = false ) { return m_GameObject.GetComponentsInChildren<T>( includeInactive ); }
+		public T GetComponent<T>() { Check(); return m_GameObject.GetComponent<T>(); }
+		public Component GetComponent( Type type ) { Check(); return m_GameObject.GetComponent( type ); }
+		public T[] GetComponents<T>() { Check(); return m_GameObject.GetComponents<T>(); }
+		public T GetComponentInChildren<T>( bool includeInactive = false ) { Check(); return m_GameObject.GetComponentInChildren<T>( includeInactive ); }
+		public T[] GetComponentsInChildren<T>( bool includeInactive = false ) { Check(); return m_GameObject.GetComponentsInChildren<T>( includeInactive ); }
 	}
 
 	public class Behaviour : Component
