@@ -200,8 +200,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 
     public void StopSE(string seName)
     {
-        // Throws if seName was never registered.
-        List<SoundPlayer> players = m_SePlayerList.FindAll(s => (s.m_Source.clip == m_SeDict[seName]));
+        List<SoundPlayer> players = m_SePlayerList.FindAll(s => (m_SeDict.ContainsKey(seName) && s.m_Source.clip == m_SeDict[seName]));
 
         players.ForEach(s => s.Stop());
     }

@@ -436,6 +436,20 @@ public class OptionTests : GameTest
 	}
 
 	[Fact]
+	public void ASoundSwitchedOffBeforeItsDelayStopsNothing()
+	{
+		SoundPlayEvent gong = null;
+		Stage( extra: s =>
+		{
+			gong = Sound( s, "se_gong", 2.5f );
+			Sound( s, "se_drip", 0.0f ).m_IsLoop = true;
+		}, seconds: 1.0f );
+		gong.gameObject.SetActive( false );
+		SoundManager.Instance.StopSE( "se_drip" );
+		Assert.True( Printed( "[audio] stop se_drip" ) && !Printed( "play se_gong" ) );
+	}
+
+	[Fact]
 	public void SoundPlayerFadesInAndOut()
 	{
 		Stage();
