@@ -138,17 +138,17 @@ public class CommonData : SingletonMonoBehaviour<CommonData>
 		Load();
 
 		// Language comes from the device every launch and is not saved. Plain Chinese maps to the
-		// same folder as ChineseTraditional, and anything unlisted falls back to English.
+		// same folder as ChineseSimplified, and anything unlisted falls back to English.
 		switch (Application.systemLanguage)
 		{
 			case SystemLanguage.Japanese:
 				m_eLang = eLANG_LIST.JAPANESE;
 				break;
 			case SystemLanguage.ChineseTraditional:
-				m_eLang = eLANG_LIST.CHINA_KAN;
+				m_eLang = eLANG_LIST.CHINA_HAN;
 				break;
 			case SystemLanguage.ChineseSimplified:
-				m_eLang = eLANG_LIST.CHINA_HAN;
+				m_eLang = eLANG_LIST.CHINA_KAN;
 				break;
 			case SystemLanguage.Chinese:
 				m_eLang = eLANG_LIST.CHINA_KAN;

@@ -519,7 +519,9 @@ public class OptionTests : GameTest
 		CultureInfo culture = CultureInfo.CurrentUICulture;
 		try
 		{
-			foreach( string[] pair in new[] { new[] { "zh-TW", "ch_kan" }, new[] { "zh-CN", "ch_han" }, new[] { "zh", "ch_kan" }, new[] { "ko-KR", "ko" }, new[] { "fr-FR", "en" } } )
+			// Simplified for zh-CN, Traditional for zh-TW: the label and the hint in the same script.
+			foreach( string[] pair in new[] { new[] { "zh-CN", "ch_kan", "删除广告", "关卡1 检查点1：提示1" }, new[] { "zh-TW", "ch_han", "刪除廣告", "關卡1 檢查點1：提示1" },
+				new[] { "zh", "ch_kan" }, new[] { "ko-KR", "ko" }, new[] { "fr-FR", "en" } } )
 			{
 				CultureInfo.CurrentUICulture = new CultureInfo( pair[0] );
 				Relaunch();
@@ -529,6 +531,13 @@ public class OptionTests : GameTest
 				Assert.Equal( folder, Common.GetLanguageFolderName() );
 				Assert.Same( Resources.Load<Sprite>( folder + "Textures/tex_home_touch" ), sign.sprite );
 				Assert.Contains( Common.GetHintData( 1 ).m_Hint1, Resources.Load<TextAsset>( folder + "Text/HintStage01" ).text );
+				if( pair.Length > 2 )
+				{
+					Open();
+					Tap( "OptionHint1" );
+					Tap( "OptionDialogYes" );
+					Assert.Equal( new[] { pair[2], pair[3] }, new[] { Label( "RemoveAds" ), Hint( 1 ) } );
+				}
 			}
 		}
 		finally { CultureInfo.CurrentUICulture = culture; }
