@@ -145,7 +145,7 @@ public class ItemManager : MonoBehaviour
 			newX = posMin;
 		}
 		m_ScrollIconObject.transform.SetPositionX(newX);
-		m_ScrollObject.transform.SetPositionX(newX - m_DisXScrollBG);
+		m_ScrollObject.transform.SetPositionX(newX + m_DisXScrollBG);
 	}
 
 	private void AdjustIconPos()
@@ -192,7 +192,7 @@ public class ItemManager : MonoBehaviour
 				}
 			}
 			
-			m_ScrollObject.transform.SetPositionX(posx - m_DisXScrollBG);
+			m_ScrollObject.transform.SetPositionX(posx + m_DisXScrollBG);
 		}
 	}
 

@@ -45,12 +45,13 @@ public class StageTests : GameTest
 	}
 
 	/// <summary>A drag of 192 screen pixels to the left at screen height y, then release.</summary>
-	static void Drag( float y )
+	static void Drag( float y, Action held = null )
 	{
 		Host.PointerDown( new Vector3( 540, y, 0 ) );
 		Host.Frame();
 		Host.PointerMove( new Vector3( 348, y, 0 ) );
 		Run( 0.1f );
+		held?.Invoke();
 		Host.PointerUp();
 		Host.Frame();
 	}
@@ -484,6 +485,25 @@ public class StageTests : GameTest
 		Assert.NotNull( s.Held( type( 11 ) ) );
 		Assert.Null( s.Held( type( 12 ) ) );
 		Assert.Equal( 10, bar.GetComponentsInChildren<ItemData>().Length );
+	}
+
+	[Fact]
+	public void ItemBarFramesFollowTheIconsAtTheirOffset()
+	{
+		StageScene s = StageScene.Enter( 1, st =>
+		{
+			st.Items.m_ScrollStart = st.Items.m_ScrollIconStart + 0.25f;
+			st.Items.m_ScrollWidth = st.Items.m_ScrollIconWidth;
+		} );
+		Func<float> offset = () => s.Items.m_ScrollObject.transform.position.x - s.Items.m_ScrollIconObject.transform.position.x;
+		for( int i = 1; i <= 7; i++ ) { s.Items.AddItem( s.Item( (T)i ), true ); }
+		Run( 0.5f );
+		Tap( "ArrowBack" );
+		Run( 0.5f );
+		Assert.Equal( 0.25f, offset(), 3 );
+		Drag( 100, () => Assert.Equal( 0.25f, offset(), 3 ) );
+		Assert.Equal( 0.95f, s.Items.m_ScrollIconObject.transform.localPosition.x, 3 );
+		Assert.Equal( 0.25f, offset(), 3 );
 	}
 
 	[Fact]
