@@ -71,7 +71,7 @@ public class AnimEvent : MonoBehaviour {
             case 2:
                 // Includes colliders on inactive children as well, unlike the plain
                 // GetComponentsInChildren overload.
-                BoxCollider2D[] boxcol = GetComponentsInChildren<BoxCollider2D>();
+                BoxCollider2D[] boxcol = GetComponentsInChildren<BoxCollider2D>(true);
 
                 foreach (BoxCollider2D boxcols in boxcol)
                 {

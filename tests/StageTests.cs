@@ -173,6 +173,9 @@ public class StageTests : GameTest
 		{
 			AnimEvent ev = HomeScene.Child( st.Root, "Anim", typeof( SpriteRenderer ), typeof( Animator ), typeof( AnimEvent ) ).GetComponent<AnimEvent>();
 			HomeScene.Touchable( ev.gameObject, "AnimHit" ).GetComponent<BoxCollider2D>().enabled = false;
+			GameObject hidden = HomeScene.Touchable( ev.gameObject, "AnimHidden" );
+			hidden.GetComponent<BoxCollider2D>().enabled = false;
+			hidden.SetActive( false );
 			ev.m_ErasePartObj.Add( Part( st.Root, "Before" ) );
 			ev.m_Events.AddListener( () => fired++ );
 			ev.m_PlaySE = Se( "se_anim" );
@@ -187,6 +190,10 @@ public class StageTests : GameTest
 			fade.m_InvalidList.Add( HomeScene.Touchable( st.Root, "Album" ) );
 		} );
 		AnimEvent a = Obj( "Anim" ).GetComponent<AnimEvent>();
+		// type 2 switches on the colliders of children that are shown only later
+		a.EventTrigger( 2 );
+		Obj( "AnimHidden" ).SetActive( true );
+		Assert.True( Host.Tap( Obj( "AnimHidden" ) ) );
 		for( int type = 1; type <= 7; type++ ) { a.EventTrigger( type ); }
 		Assert.False( a.GetComponent<SpriteRenderer>().enabled );
 		Assert.True( Obj( "AnimHit" ).GetComponent<BoxCollider2D>().enabled );
