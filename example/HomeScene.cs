@@ -168,6 +168,7 @@ public static class HomeScene
 		home.m_ClearBgEffect = Child( home.m_Home, "ClearBgEffect" );
 		home.m_ClearBgEffect.SetActive( false );
 		home.m_GalleryCol = Touchable( home.m_Home, "Gallery" );
+		home.m_GalleryCol.SetActive( false );
 
 		home.m_WindowList = new List<TouchWindow>();
 		home.m_ItemList = new List<GameObject>();

@@ -178,6 +178,22 @@ public class HomeTests : GameTest
 	}
 
 	[Fact]
+	public void GalleryShowsBackHomeOnlyOnceEveryBonusStageIsClear()
+	{
+		foreach( int bonus in new[] { 5, 6 } )
+		{
+			Home( 1, bonus );
+			Common.m_eNowScene = Scene.STAGE01;
+			Common.ChangeScene( Scene.HOME );
+			Run( 1.5f );
+			Assert.Equal( bonus == 6, Shown( "Gallery" ) );
+		}
+		Tap( "Gallery" );
+		Run( 1.5f );
+		Assert.True( Printed( "[scene] load CGGallery" ) );
+	}
+
+	[Fact]
 	public void GalleryPlaysAStoryAndGoesBackHome()
 	{
 		Home( 6, 6, true );
