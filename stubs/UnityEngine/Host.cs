@@ -286,7 +286,7 @@ namespace UnityEngine
 		static void Bury( Behaviour b )
 		{
 			Sleep( b );
-			if( b.m_Awoken && !b.m_Destroyed ) { Call( b, "OnDestroy" ); }
+			if( b.m_Awoken ) { Call( b, "OnDestroy" ); }
 		}
 
 		static void Kill( Component c )
