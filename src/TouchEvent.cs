@@ -156,10 +156,12 @@ public class TouchEvent : MonoBehaviour
                 ItemData item = m_ItemManager.GetSelect();
                 if (item && item.m_Type == m_UseItem.m_Type)
                 {
-                    // The matching item is used up here, before the piece count is checked, so a
-                    // failed piece check still spends the item.
-                    m_ItemManager.UseItem(item);
-                    item.OnPointerExit(null);
+                    // The matching item is used up only when the piece count below passes too.
+                    if (m_CatNum <= m_ItemManager.GetCatNum())
+                    {
+                        m_ItemManager.UseItem(item);
+                        item.OnPointerExit(null);
+                    }
                     ans = true;
                 }
                 else

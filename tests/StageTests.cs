@@ -386,6 +386,7 @@ public class StageTests : GameTest
 			door.m_FailEvents.AddListener( () => failed++ );
 			TouchEvent catDoor = Touch<TouchEvent>( st.Root, "CatDoor" );
 			catDoor.m_CatNum = 1;
+			catDoor.m_UseItem = st.Item( T.SWEET );
 			catDoor.m_UsePart = Part( st.Root, "CatDoorOpen", false );
 			catDoor.m_UseState = TouchEvent.ePART_STATE_LIST.VISIBLE;
 			catDoor.m_FailEvents.AddListener( () => failed++ );
@@ -399,13 +400,16 @@ public class StageTests : GameTest
 		Assert.False( Obj( "DoorOpen" ).activeSelf );
 		Assert.NotNull( s.Held( T.SWEET ) );
 
+		// the right item without the pieces fails and keeps the item
 		Tap( "CatDoor" );
 		Assert.Equal( 3, failed );
+		Assert.NotNull( s.Held( T.SWEET ) );
 		s.Items.AddItem( s.Item( T.CAT_PIECE1 ) );
 		Run( 1.1f );
 		Tap( "CatDoor" );
 		Assert.Equal( 3, failed );
 		Assert.True( Obj( "CatDoorOpen" ).activeSelf );
+		Assert.Null( s.Held( T.SWEET ) );
 	}
 
 	[Fact]
