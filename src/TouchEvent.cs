@@ -106,7 +106,7 @@ public class TouchEvent : MonoBehaviour
     }
 
     // Update is called once per frame
-    void Update()
+    protected virtual void Update()
     {
         switch (m_eStep)
         {

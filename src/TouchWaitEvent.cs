@@ -28,15 +28,16 @@ public class TouchWaitEvent : TouchEvent
     }
 
     /// <summary>
-    /// Kept apart from the base class step. Declaring Update here hides the base Update, so the
-    /// base FADE_DELETE fade never advances on this type.
+    /// Kept apart from the base class step, which the base Update still advances (the
+    /// FADE_DELETE fade).
     /// </summary>
     private eSTEP_LIST m_eWaitStep;
     private float      m_Time;
 
     // Update is called once per frame
-    void Update()
+    protected override void Update()
     {
+        base.Update();
         switch (m_eWaitStep)
         {
             case eSTEP_LIST.START:

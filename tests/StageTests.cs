@@ -125,7 +125,8 @@ public class StageTests : GameTest
 		int turned = 0;
 		StageScene.Enter( 1, st =>
 		{
-			TouchWaitEvent lever = Touch<TouchWaitEvent>( st.Root, "Lever" );
+			TouchWaitEvent lever = Touch<TouchWaitEvent>( st.Root, "Lever", typeof( SpriteRenderer ) );
+			lever.m_ThisState = TouchEvent.eTHIS_STATE_LIST.FADE_DELETE;
 			lever.m_WaitTime = 1.0f;
 			lever.m_PreUseSe = Se( "se_lever" );
 			lever.m_PrevVisiblePartObj.Add( Part( st.Root, "LeverDown", false ) );
@@ -148,6 +149,8 @@ public class StageTests : GameTest
 		Assert.False( Obj( "Shelf" ).activeSelf || Obj( "Gate" ).activeSelf );
 		Run( 1.1f );
 		Assert.True( Obj( "Shelf" ).activeSelf && Obj( "Gate" ).activeSelf );
+		Run( 0.2f );
+		Assert.Null( Obj( "Lever" ) );
 
 		Tap( "Box" );
 		Assert.True( Obj( "Box" ).GetComponent<Animator>().GetBool( "Open" ) );
