@@ -269,7 +269,7 @@ public class TouchEvent : MonoBehaviour
         }
 
         //bgのモード変更
-        if (m_BgChanger && m_ChangeBg && m_CatNum <= m_ItemManager.GetCatNum())
+        if (m_BgChanger && m_ChangeBg && (m_ItemManager == null || m_CatNum <= m_ItemManager.GetCatNum()))
         {
             //切り替え種類
             if(m_eBGChangeType == eBGCHANGE_TYPE_LIST.FADE)

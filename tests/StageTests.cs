@@ -300,6 +300,14 @@ public class StageTests : GameTest
 		Assert.Equal( 1.0f, Obj( "Bg3" ).transform.localScale.x );
 		Assert.Equal( new Vector3( 0, 0, -1 ), Obj( "Bg3" ).transform.localPosition );
 		Assert.False( Obj( "Bg1" ).activeSelf );
+
+		// a scene without an item bar switches too
+		s.Items.gameObject.SetActive( false );
+		Touch<TouchEvent>( s.Root, "NoBar" ).m_ChangeBg = Obj( "Bg2" );
+		Host.Frame();
+		Tap( "NoBar" );
+		Run( 0.3f );
+		Assert.True( Obj( "Bg2" ).activeSelf && !Obj( "Bg3" ).activeSelf );
 	}
 
 	[Fact]
