@@ -236,8 +236,8 @@ public class TouchEvent : MonoBehaviour
                 }
             }
 
-            //背景が設定されてないなら消すだけ
-            if (m_ChangeBg == null)
+            //背景が設定されてないか即時切り替えなら、ここで消す
+            if (m_ChangeBg == null || m_eBGChangeType == eBGCHANGE_TYPE_LIST.INSTANT)
             {
                 foreach(GameObject eraseObj in m_UseErasePartObj)
                 {
@@ -278,8 +278,7 @@ public class TouchEvent : MonoBehaviour
             }
             else
             {
-                // The instant switch does not pass the erase and show lists, so they are not
-                // applied in that case.
+                // The instant switch takes no erase and show lists; they were applied above.
                 m_BgChanger.InstantChange(m_ChangeBg);
             }
         }

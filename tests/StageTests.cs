@@ -275,6 +275,7 @@ public class StageTests : GameTest
 			TouchEvent back = Touch<TouchEvent>( bg2, "Back" );
 			back.m_ChangeBg = bg1;
 			back.m_eBGChangeType = TouchEvent.eBGCHANGE_TYPE_LIST.INSTANT;
+			back.m_UseVisiblePartObj.Add( Part( st.Root, "Lamp", false ) );
 			Touch<TouchEvent>( bg1, "Zoom" ).m_Events.AddListener( () => st.Bg.ScaleChange( bg3 ) );
 		} );
 		Run( 1.5f );
@@ -291,7 +292,7 @@ public class StageTests : GameTest
 		Assert.False( Obj( "Bg1" ).activeSelf || Obj( "Erased" ).activeSelf || Obj( "Bg3" ).activeSelf );
 
 		Tap( "Back" );
-		Assert.True( Obj( "Bg1" ).activeSelf && !Obj( "Bg2" ).activeSelf );
+		Assert.True( Obj( "Bg1" ).activeSelf && !Obj( "Bg2" ).activeSelf && Obj( "Lamp" ).activeSelf );
 
 		Tap( "Zoom" );
 		Run( 0.25f );
