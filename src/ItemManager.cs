@@ -320,9 +320,10 @@ public class ItemManager : MonoBehaviour
 		if (data.m_Type < ItemData.eTYPE_LIST.CAT_PIECE1)
 		{
 			int index = GetBlankItemDataIndex();
+			ItemData instance = null;
 			if (index >= 0)
 			{
-				ItemData instance = Instantiate(data);
+				instance = Instantiate(data);
 				m_ItemArray[index] = instance;
 				// When all ten slots are full, the item is dropped without a copy being made.
 				instance.transform.SetParent(m_PosList[index], false);
@@ -334,15 +335,16 @@ public class ItemManager : MonoBehaviour
 				{
 					sr.maskInteraction = SpriteMaskInteraction.VisibleInsideMask;
 				}
-				if (!isDirect && m_ItemWindow)
-				{
-					m_ItemWindow.ShowDetailData(instance, true);
-				}
 			}
 			SortPos();
 			if (GetItemDataNum() > PAGE_ITEM_MAX)
 			{
 				ChangePage(1);
+			}
+			// Opened after the page change, which closes the detail window.
+			if (instance && !isDirect && m_ItemWindow)
+			{
+				m_ItemWindow.ShowDetailData(instance, true);
 			}
 		}
 		else

@@ -481,10 +481,11 @@ public class StageTests : GameTest
 		Host.Frame();
 		Assert.Equal( "prf_if_bg_icon_no_02", s.Held( type( 4 ) ).transform.parent.name );
 
-		// a sixth item turns the page; the arrows go back and forth
+		// a sixth item turns the page, and a picked-up one keeps its window open; the arrows go back and forth
 		GameObject icons = bar.m_ScrollIconObject;
-		for( int i = 5; i <= 7; i++ ) { bar.AddItem( s.Item( type( i ) ), true ); }
+		for( int i = 5; i <= 7; i++ ) { bar.AddItem( s.Item( type( i ) ), i < 7 ); }
 		Run( 0.5f );
+		Assert.True( s.Window.gameObject.activeSelf && Obj( "Detail_" + type( 7 ) + "(Clone)" ) );
 		Assert.Equal( 0.95f, icons.transform.localPosition.x, 3 );
 		Assert.True( bar.m_ArrowBack.activeSelf && !bar.m_ArrowNext.activeSelf );
 		Tap( "ArrowBack" );
