@@ -252,14 +252,17 @@ public class ItemWindow : MonoBehaviour, IPointerClickHandler
 
 	private void RemoveDetailData()
 	{
-		// GetComponentInChildren returns only the first SpriteRenderer, so only one child sprite
-		// is destroyed per call.
+		// Every child sprite is destroyed: the detail sprite and a "got" sprite still fading,
+		// whose fade then ends.
 		if ( this.gameObject.activeSelf )
 		{
-			SpriteRenderer spriteRender = this.gameObject.GetComponentInChildren<SpriteRenderer>();
-			if ( spriteRender != null )
+			foreach ( SpriteRenderer spriteRender in this.gameObject.GetComponentsInChildren<SpriteRenderer>() )
 			{
 				Destroy( spriteRender.gameObject );
+			}
+			if ( m_eStep <= eSTEP_LIST.END )
+			{
+				m_eStep = eSTEP_LIST.NONE;
 			}
 		}
 	}

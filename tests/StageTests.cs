@@ -260,6 +260,20 @@ public class StageTests : GameTest
 		Host.Frame();
 		Assert.Null( GameObject.Find( "PressIcon(Clone)" ) );
 		Assert.True( s.Window.gameObject.activeSelf && Obj( "Detail_KEY1(Clone)" ) );
+
+		// a pickup while the last one's "got" sprite fades replaces both its sprites
+		ItemData bell = s.Item( T.BELL );
+		bell.m_GetOnlyObj = HomeScene.Child( s.Prefabs, "GotBell", typeof( SpriteRenderer ) );
+		s.Items.AddItem( bell );
+		Host.Frame();
+		s.Items.AddItem( s.Item( T.ORB ) );
+		Run( 1.5f );
+		Assert.Null( Obj( "GotBell(Clone)" ) );
+		Assert.Null( Obj( "Detail_BELL(Clone)" ) );
+		Assert.NotNull( Obj( "Detail_ORB(Clone)" ) );
+		Tap( "Mask" );
+		Run( 0.5f );
+		Assert.False( s.Window.gameObject.activeSelf );
 	}
 
 	[Fact]
