@@ -372,8 +372,8 @@ public class ItemManager : MonoBehaviour
 				{
 					for (int i = 0; i < m_ItemArray.Length; i++)
 					{
-						// Every slot holding the same type is cleared, not just the one used.
-						if (m_ItemArray[i] && m_ItemArray[i].m_Type == data.m_Type)
+						// Only the slot holding the used item is cleared.
+						if (m_ItemArray[i] == data)
 						{
 							m_ItemArray[i] = null;
 						}
@@ -560,9 +560,8 @@ public class ItemManager : MonoBehaviour
 	{
 		//アイテムの位置整列
 		List<ItemData> newArray = new List<ItemData>(m_ItemArray);
-		// Remove drops only the first null, so fewer holes than this would leave are closed; the
-		// loop then packs what remains to the front.
-		newArray.Remove(null);
+		// Every null is dropped; the loop then packs what remains to the front.
+		newArray.RemoveAll(val => val == null);
 		for (int i = 0; i < ITEM_MAX; i++)
 		{
 			if (i < newArray.Count)
@@ -581,11 +580,10 @@ public class ItemManager : MonoBehaviour
 		{
 			if (m_ItemArray[icnt])
 			{
-				// Slot objects are matched by type, so two items of the same type would share one
-				// object.
+				// Slot objects are matched by identity, so two items of the same type keep their own.
 				ItemData data = ItemDataList.Find(val =>
 				 {
-					 return (val.m_Type == m_ItemArray[icnt].m_Type);
+					 return (val == m_ItemArray[icnt]);
 				 });
 				if (data)
 				{
