@@ -90,11 +90,10 @@ public class CheckIvy : MonoBehaviour, IPointerClickHandler
                 if(m_UseItem !=null)
                 {
                     var select = m_ItemManager.GetSelect();
-                    // The item is consumed before the hit test, so clicking off any vine still
-                    // uses it up.
+                    // The item is only checked here; it is used up below, once the click hits a
+                    // vine.
                     if (select && select.m_Type == m_UseItem.m_Type)
                     {
-                        m_ItemManager.UseItem(select);
                         enable = true;
                     }
                     else
@@ -114,6 +113,10 @@ public class CheckIvy : MonoBehaviour, IPointerClickHandler
 
                 if (data)
                 {
+                    if (m_ItemManager != null && m_UseItem != null)
+                    {
+                        m_ItemManager.UseItem(m_ItemManager.GetSelect());
+                    }
 
                     Animator anim = data.GetComponent<Animator>();
 

@@ -740,7 +740,7 @@ public class PuzzleTests : GameTest
 	}
 
 	[Fact]
-	public void VinesRefuseABareHandAndAMissSpendsTheScissors()
+	public void VinesRefuseABareHandAndAMissKeepsTheScissors()
 	{
 		Vines();
 		Tap( "Vine0" );
@@ -748,7 +748,10 @@ public class PuzzleTests : GameTest
 		Hold( ItemData.eTYPE_LIST.SCISSORS );
 		Tap( "Board" );
 		Run( 0.4f );
-		Assert.True( Find( "Vine0" ) && s.Held( ItemData.eTYPE_LIST.SCISSORS ) == null && !Printed( "play se_cut" ) );
+		Assert.True( Find( "Vine0" ) && s.Held( ItemData.eTYPE_LIST.SCISSORS ) != null && !Printed( "play se_cut" ) );
+		Tap( "Vine0" );
+		Run( 0.4f );
+		Assert.True( GameObject.Find( "Vine0" ) == null && s.Held( ItemData.eTYPE_LIST.SCISSORS ) == null );
 	}
 
 	[Fact]
