@@ -42,7 +42,7 @@ public class CrossFadeEvent : MonoBehaviour
 
 
 	private eSTEP_LIST m_eStep;
-	private SpriteRenderer[] m_NextSpriteList;
+	private SpriteRenderer[] m_NextSpriteList = new SpriteRenderer[0];
 	private SpriteRenderer m_ThisSprite;
 	private float m_Time;
 

@@ -191,6 +191,8 @@ public class StageTests : GameTest
 			fade.m_EndVisiblePartObj.Add( Part( st.Root, "After", false ) );
 			fade.m_EndHiddenPartObj.Add( Part( st.Root, "Frame" ) );
 			fade.m_InvalidList.Add( HomeScene.Touchable( st.Root, "Album" ) );
+			// a cross fade with no next object only fades itself out
+			Part( st.Root, "Caption" ).AddComponent<CrossFadeEvent>().m_FadeTime = 0.5f;
 		} );
 		AnimEvent a = Obj( "Anim" ).GetComponent<AnimEvent>();
 		// type 2 switches on the colliders of children that are shown only later
@@ -207,6 +209,7 @@ public class StageTests : GameTest
 
 		// type 4 showed the photo: its cross fade waits, then fades the next one in
 		Run( 0.8f );
+		Assert.Null( Obj( "Caption" ) );
 		Assert.False( Obj( "Album" ).activeSelf );
 		Assert.InRange( Alpha( "Photo2" ), 0.1f, 0.9f );
 		Assert.InRange( Alpha( "Photo" ), 0.1f, 0.9f );
