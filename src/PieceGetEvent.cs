@@ -33,9 +33,9 @@ public class PieceGetEvent : MonoBehaviour {
 			if ( m_CatPieceManager.IsGetAllPiece() == true )
 			{
 				GameObject newObject = Instantiate( m_AllPieceGetEffect );
-				// Without worldPositionStays=false, the effect keeps its world position rather
-				// than its prefab local position.
-				newObject.transform.SetParent( m_CatPieceManager.transform );
+				// worldPositionStays=false places the effect at its prefab local position under
+				// the manager.
+				newObject.transform.SetParent( m_CatPieceManager.transform, false );
 			}
 			// 後から死にます
 			Destroy( this.gameObject, m_DestroyTime );

@@ -359,7 +359,7 @@ public class StageTests : GameTest
 		Tap( "FoundPiece2" );
 		Run( 1.1f );
 		Assert.Equal( 3, s.Pieces.m_NowNum );
-		Assert.NotNull( Obj( "AllPieceEffect(Clone)" ) );
+		Assert.Equal( s.Pieces.transform.position, Obj( "AllPieceEffect(Clone)" ).transform.position );
 		Assert.True( s.Chara.m_Happy.activeSelf && !s.Chara.m_Default.activeSelf );
 		// its background is left and shown again
 		s.Chara.gameObject.SetActive( false );
