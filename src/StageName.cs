@@ -89,7 +89,7 @@ public class StageName : MonoBehaviour
 
         m_CharaManager = FindObjectOfType<CharaManager>();
         //ステージ１だけ寝ない
-        if (m_CommonData.m_eNowScene == CommonData.eSCENE_LIST.STAGE01)
+        if (m_CommonData && m_CommonData.m_eNowScene == CommonData.eSCENE_LIST.STAGE01)
         {
             m_CharaManager.m_IsNotSleep = true;
         }
@@ -98,7 +98,10 @@ public class StageName : MonoBehaviour
         Button[] buttons = m_SelectData.GetComponentsInChildren<Button>();
         foreach (Button button in buttons)
         {
-            m_CommonData.ChangeButtonTex("Textures/icon/", button.gameObject);
+            if (m_CommonData)
+            {
+                m_CommonData.ChangeButtonTex("Textures/icon/", button.gameObject);
+            }
         }
 
         // Start only arms the step; the branch to WAIT or KEYWAIT happens on the first Update.
@@ -209,10 +212,8 @@ public class StageName : MonoBehaviour
             }
             //コレクション画面で集めたピース数に変更
             m_ItemManager.SetPieceNumMax();
+            m_ItemManager.ChangePage(-1);
         }
-
-        // This runs even when no ItemManager was found, so the scene must have one.
-        m_ItemManager.ChangePage(-1);
 
         m_SelectData.SetActive(false);
 
