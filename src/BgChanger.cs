@@ -135,7 +135,8 @@ public class BgChanger : MonoBehaviour
                 m_DefaultScale = m_NextBg.transform.localScale.x;
                 m_NextBg.transform.SetLocalScale(0, 0, 1);
 
-                // The zoom starts offset from this point and slides to the origin while growing.
+                // The zoom starts offset from this point and slides to the centre, at the same
+                // depth, while growing.
                 m_StartPos = new Vector3(2.0f, 2.8f, -1.0f);
 
                 m_Time = m_ScaleTime;
@@ -149,7 +150,7 @@ public class BgChanger : MonoBehaviour
                 float size = (1.0f - (m_Time / m_ScaleTime)) * m_DefaultScale;
                 m_NextBg.transform.SetLocalScale(size, size, 1);
 
-                m_NextBg.transform.localPosition = Vector3.Lerp(m_StartPos, new Vector3(0,0,0), 1.0f - (m_Time / m_ScaleTime));
+                m_NextBg.transform.localPosition = Vector3.Lerp(m_StartPos, new Vector3(0,0,-1), 1.0f - (m_Time / m_ScaleTime));
 
                 // The last frame can overshoot below zero, so scale and position are snapped to
                 // exact final values.
