@@ -135,9 +135,9 @@ public class GimmickColorButton : GimmickBase, IPointerClickHandler
 			// リセットボタンをタッチしたらリセット
 			if(eventData.pointerEnter == m_ResetBtn)
 			{
-				// Reset starts from index 0, not -1, so the next in-order press expected is button
-				// 1.
-				m_NowIndex = 0;
+				// Reset starts from index -1, as Start does, so the next in-order press expected is
+				// button 0.
+				m_NowIndex = -1;
 
 				foreach (var elem in m_ChangeTexList)
 				{
