@@ -21,7 +21,7 @@ public class ChangeLangTex : MonoBehaviour
             {
                 // Loads a sprite from Resources under the language folder with the current
                 // sprite's name; if none is found, the original is kept.
-                string path = common.GetLanguageFolderName() + m_TexPath + "\\" + sprite.sprite.name;
+                string path = common.GetLanguageFolderName() + m_TexPath + "/" + sprite.sprite.name;
                 Sprite tex = Resources.Load<Sprite>(path);
 
                 if (tex)

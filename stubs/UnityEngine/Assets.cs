@@ -167,7 +167,7 @@ namespace UnityEngine
 
 		public static Object Load( string path )
 		{
-			path = path.Replace( '\\', '/' );
+			if( path.Contains( '\\' ) ) { return null; }		// the engine's paths take forward slashes only
 			Object asset;
 			if( s_Cache.TryGetValue( path, out asset ) ) { return asset; }
 			string full = Path.Combine( AppContext.BaseDirectory, "Resources", path );
