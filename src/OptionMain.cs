@@ -101,6 +101,8 @@ public class OptionMain : MonoBehaviour {
 		{
 			m_CommonData = obj.GetComponent<CommonData>();
 		}
+		// Without common data (the scene opened alone) the labels take the English text.
+		CommonData.eLANG_LIST lang = ( m_CommonData != null ) ? m_CommonData.m_eLang : CommonData.eLANG_LIST.ENGLISH;
 
 		m_SoundManager = GameObject.FindObjectOfType<SoundManager>();
 		if ( m_SoundManager != null )
@@ -112,13 +114,11 @@ public class OptionMain : MonoBehaviour {
 			name = m_SliderBgm.GetComponentInChildren<Text>();
 			if ( name != null )
 			{
-				// This reads m_CommonData even though it may be null when no "Common" object
-				// exists.
-				if ( m_CommonData.m_eLang == CommonData.eLANG_LIST.CHINA_HAN )
+				if ( lang == CommonData.eLANG_LIST.CHINA_HAN )
 				{
 					name.text = "音樂的音量";
 				}
-				else if ( m_CommonData.m_eLang == CommonData.eLANG_LIST.CHINA_KAN )
+				else if ( lang == CommonData.eLANG_LIST.CHINA_KAN )
 				{
 					name.text = "音乐的音量";
 				}
@@ -131,11 +131,11 @@ public class OptionMain : MonoBehaviour {
 			name = m_SliderSe.GetComponentInChildren<Text>();
 			if ( name != null )
 			{
-				if ( m_CommonData.m_eLang == CommonData.eLANG_LIST.CHINA_HAN )
+				if ( lang == CommonData.eLANG_LIST.CHINA_HAN )
 				{
 					name.text = "效果音的音量";
 				}
-				else if ( m_CommonData.m_eLang == CommonData.eLANG_LIST.CHINA_KAN )
+				else if ( lang == CommonData.eLANG_LIST.CHINA_KAN )
 				{
 					name.text = "效果音的音量";
 				}
@@ -169,7 +169,7 @@ public class OptionMain : MonoBehaviour {
 		}
 		Text text;
 		text = m_ButtonAdDel.GetComponentInChildren<Text>();
-		switch( m_CommonData.m_eLang )
+		switch( lang )
 		{
 			case CommonData.eLANG_LIST.JAPANESE:			text.text = "広告削除";	break;
 			case CommonData.eLANG_LIST.CHINA_HAN:			text.text = "刪除廣告";	break;
@@ -180,7 +180,7 @@ public class OptionMain : MonoBehaviour {
 
 
 		text = m_ButtonRestore.GetComponentInChildren<Text>();
-		switch( m_CommonData.m_eLang )
+		switch( lang )
 		{
 			case CommonData.eLANG_LIST.JAPANESE:			text.text = "リストア";	break;
 			case CommonData.eLANG_LIST.CHINA_HAN:			text.text = "恢復購買";	break;
@@ -195,7 +195,7 @@ public class OptionMain : MonoBehaviour {
 
 
 		text = m_ButtonTwitter.GetComponentInChildren<Text>();
-		switch( m_CommonData.m_eLang )
+		switch( lang )
 		{
 			case CommonData.eLANG_LIST.JAPANESE:			text.text = "公式Twitter";	break;
 			case CommonData.eLANG_LIST.CHINA_HAN:			text.text = "官方推特";		break;
@@ -249,13 +249,16 @@ public class OptionMain : MonoBehaviour {
 			m_DialogCanvas.worldCamera = m_CommonData.m_MainCamera;
 		}
 
-		m_CommonData.ChangeButtonTex( "Textures/icon/", m_ButtonGotoHome );
-		m_CommonData.ChangeButtonTex( "Textures/icon/", m_ButtonHint1 );
-		m_CommonData.ChangeButtonTex( "Textures/icon/", m_ButtonHint2 );
+		if ( m_CommonData != null )
+		{
+			m_CommonData.ChangeButtonTex( "Textures/icon/", m_ButtonGotoHome );
+			m_CommonData.ChangeButtonTex( "Textures/icon/", m_ButtonHint1 );
+			m_CommonData.ChangeButtonTex( "Textures/icon/", m_ButtonHint2 );
+		}
 
 		if ( m_PrivacyPolicy != null )
 		{
-			switch( m_CommonData.m_eLang )
+			switch( lang )
 			{
 				case CommonData.eLANG_LIST.JAPANESE:			m_PrivacyPolicy.text = "プライバシーポリシー";			break;
 				case CommonData.eLANG_LIST.ENGLISH:				m_PrivacyPolicy.text = "Privacy policy";		break;
@@ -276,14 +279,14 @@ public class OptionMain : MonoBehaviour {
         }
 
 		// Purchase buttons become interactable only once the store is initialized. Remove Ads
-		// stays disabled if ads are already removed.
+		// stays disabled if ads are already removed, or without common data to record a purchase.
 		if ( IAPButton.IAPButtonStoreManager.Instance.StoreController != null &&
 		     IAPButton.IAPButtonStoreManager.Instance.ExtensionProvider != null )
 		{
 			var button_ad = m_ButtonAdDel.GetComponent<Button>();
 			if ( button_ad != null )
 			{
-				if ( !m_CommonData.m_IsAdRelease )
+				if ( m_CommonData != null && !m_CommonData.m_IsAdRelease )
 				{
 					button_ad.interactable = true;
 				}

@@ -121,6 +121,17 @@ public class OptionTests : GameTest
 		Relaunch();
 		Assert.Equal( 0.7f, PlayerPrefs.GetFloat( "BGMVol" ) );
 		Assert.Equal( 0.8f, PlayerPrefs.GetFloat( "SEVol" ) );
+
+		// Opened alone, with the sound manager but no common object: English labels, paused, closed.
+		Host.RegisterScene( "Option", -1, () => { HomeScene.BuildSound(); BuildOption(); } );
+		Host.LoadScene( "Option" );
+		Host.Frame();
+		Assert.Equal( "BGM Volume", Label( "SliderBgm" ) );
+		Assert.Equal( "Remove Ads", Label( "RemoveAds" ) );
+		Assert.False( Find( "RemoveAds" ).GetComponent<Button>().interactable );	// no common data to record a purchase
+		Assert.Equal( 0.0f, Time.timeScale );
+		Tap( "OptionClose" );
+		Assert.Equal( 1.0f, Time.timeScale );
 	}
 
 	[Fact]
