@@ -472,7 +472,7 @@ public class MainHome : MonoBehaviour, IPointerClickHandler {
 				SoundManager.Instance.PlaySE( m_DecideSe, 0.0f );
 				m_eStep = eSTEP_LIST.FADE_OUT;
 			// 窓のステージ名称をクリック
-			} else if( m_StageName == eventData.pointerEnter.transform.parent.gameObject ) {
+			} else if( eventData.pointerEnter && m_StageName.transform == eventData.pointerEnter.transform.parent ) {
 				if( m_NowSelNo > 0 ) {
 					ChangeScene( m_NowSelNo );
 					SoundManager.Instance.PlaySE( m_DecideSe, 0.0f );

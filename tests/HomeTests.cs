@@ -318,9 +318,10 @@ public class HomeTests : GameTest
 	[Fact]
 	public void ClosedWindowAndClosedDoorOnlyPlayTheCloseSE()
 	{
-		StartHome();
+		StartHome().gameObject.AddComponent<BoxCollider2D>();		// the home's backdrop, between the windows
 		Tap( "Window2" );
 		Tap( "EndingDoor" );
+		Tap( "MainHome" );
 		Run( 1.5f );
 		Assert.Equal( 2, Count( "play se_close" ) );
 		Assert.False( Shown( "StageName" ) );
