@@ -29,8 +29,9 @@ public class SoundPlayEvent : MonoBehaviour {
 	//. ゲーム開始
 	//--------------------------------------------------------.
 	void Start () {
-		// When OnEnable ran before SoundManager existed, playback is retried once in Start.
-		if ( true == m_IsNotFindSoundManager )
+		// When OnEnable ran before SoundManager existed, playback is retried once in Start; a
+		// positive wait leaves it to Update, as in OnEnable.
+		if ( true == m_IsNotFindSoundManager && m_StartWaitTime <= 0.0f )
 		{
 			PlaySE();
 		}

@@ -447,6 +447,23 @@ public class OptionTests : GameTest
 	}
 
 	[Fact]
+	public void ASoundEnabledBeforeTheSoundManagerWaitsItsDelayAndPlaysOnce()
+	{
+		GameObject manager = null;
+		Stage( extra: s =>
+		{
+			Sound( s, "se_bell", 1.0f );
+			manager = GameObject.Find( "SoundManager" );
+			manager.SetActive( false );			// the manager comes just after the sound is enabled
+		}, seconds: 0.0f );
+		manager.SetActive( true );
+		Run( 0.9f );
+		Assert.False( Printed( "play se_bell" ) );
+		Run( 0.2f );
+		Assert.Equal( 1, Count( "play se_bell" ) );
+	}
+
+	[Fact]
 	public void ASoundSwitchedOffBeforeItsDelayStopsNothing()
 	{
 		SoundPlayEvent gong = null;
