@@ -76,6 +76,8 @@ public class SoundPlayer
         }
         else
         {
+            // A fade still running belongs to the clip before; it ends here.
+            m_NowTime = 0.0f;
             m_Source.volume = m_Volume;
         }
         

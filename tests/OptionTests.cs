@@ -498,6 +498,14 @@ public class OptionTests : GameTest
 		SoundManager.Instance.PlayBGM( StageScene.Current.Main.m_StartBGM );
 		Assert.True( Bgm.isPlaying );
 		Assert.Equal( 0.7f, Bgm.volume );
+
+		// Another BGM played while the fade-out runs is not faded out with it.
+		SoundManager.Instance.StopBGM( 1.0f );
+		Run( 0.5f );
+		SoundManager.Instance.PlayBGM( HomeScene.Clip( "bgm_next", 60.0f ) );
+		Run( 0.6f );
+		Assert.True( Bgm.isPlaying );
+		Assert.Equal( 0.7f, Bgm.volume );
 	}
 
 	[Fact]
