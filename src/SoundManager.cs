@@ -267,10 +267,9 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
             return;     // 同じであれば再生しない
         }
 
-        // Volume is set after Play, so a fade in starts from the previous volume and jumps to
-        // m_BgmVolume instead of rising.
-        m_BgmPlayer.Play(m_BgmDict[bgmName], isLoop, fadeinTime);
+        // Volume is set before Play, so a fade in rises to m_BgmVolume.
         m_BgmPlayer.SetVolume(m_BgmVolume);
+        m_BgmPlayer.Play(m_BgmDict[bgmName], isLoop, fadeinTime);
     }
 
     public void PlayBGM2(string bgmName, float fadeinTime = 0.0f, bool isLoop = true)
@@ -285,8 +284,8 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
             return;     // 同じであれば再生しない
         }
 
-        m_BgmPlayer2.Play(m_BgmDict[bgmName], isLoop, fadeinTime);
         m_BgmPlayer2.SetVolume(m_BgmVolume);
+        m_BgmPlayer2.Play(m_BgmDict[bgmName], isLoop, fadeinTime);
     }
 
     /// <summary>
