@@ -168,7 +168,12 @@ public class AdMob : SingletonMonoBehaviour<AdMob>
 		unit_name = "YOUR_BANNER_AD_UNIT_ID";
 		ad_size = AdSize.Banner;
 
-		// A new BannerView is made on every request, including each retry after a failure.
+		// A new BannerView is made on every request, including each retry after a failure; the
+		// one before is destroyed first.
+		if (m_Bannerview != null)
+		{
+			m_Bannerview.Destroy();
+		}
 		m_Bannerview = new BannerView(unit_name, ad_size, AdPosition.Top);
 
 		// Called when an ad request has successfully loaded.
@@ -228,7 +233,8 @@ public class AdMob : SingletonMonoBehaviour<AdMob>
 		DispDebugInfo("HandleFailedToReceiveAd event received with message: " + args.Message);
 		HideBanner();
 
-		// The failed view is dropped so HideBanner later does nothing for it.
+		// The failed view is destroyed and dropped so HideBanner later does nothing for it.
+		m_Bannerview.Destroy();
 		m_Bannerview = null;
 
 		if (m_CommonData.m_IsAdRelease)

@@ -1,6 +1,6 @@
 // Stand-in for the ad network SDK (GoogleMobileAds.Api and its AppLovin mediation), written from the
 // callers in src/. No network and nothing drawn: a request loads at once, or fails when a test sets
-// AdNetwork.FailLoading; events are raised synchronously; each load, failure, hide and show prints a line.
+// AdNetwork.FailLoading; events are raised synchronously; each load, failure, hide, destroy and show prints a line.
 using System;
 using System.Collections.Generic;
 using Debug = UnityEngine.Debug;
@@ -98,6 +98,11 @@ namespace GoogleMobileAds.Api
 		{
 			IsHidden = true;
 			Debug.Log("[ads] banner " + m_UnitId + " hidden");
+		}
+
+		public void Destroy()
+		{
+			Debug.Log("[ads] banner " + m_UnitId + " destroyed");
 		}
 	}
 
