@@ -144,7 +144,7 @@ public class CGGallery : MonoBehaviour
                         case eCOL_LIST.STAGE06:
                             // The eSCENE_LIST values CLEAR01 to CLEAR06 must be consecutive. For
                             // example, index 2 gives CLEAR01 + 2.
-                            m_eNextScene = (CommonData.eSCENE_LIST)((int)CommonData.eSCENE_LIST.CLEAR01 + i);
+                            m_eNextScene = CommonData.eSCENE_LIST.CLEAR01 + i;
                             break;
                         case eCOL_LIST.STAGE01_EX:
                         case eCOL_LIST.STAGE02_EX:
@@ -154,7 +154,7 @@ public class CGGallery : MonoBehaviour
                         case eCOL_LIST.STAGE06_EX:
                             // The EX scenes must also be consecutive. STAGE03_EX is index 8,
                             // giving OMAKE01 + 2.
-                            m_eNextScene = (CommonData.eSCENE_LIST)((int)CommonData.eSCENE_LIST.OMAKE01 + (i - (int)eCOL_LIST.STAGE01_EX));
+                            m_eNextScene = CommonData.eSCENE_LIST.OMAKE01 + (i - (int)eCOL_LIST.STAGE01_EX);
                             break;
                         case eCOL_LIST.ENDING:
                             // Only the ending and all-clear fade the BGM out; the stages and the

@@ -356,7 +356,7 @@ public class CommonData : SingletonMonoBehaviour<CommonData>
 				{
 					// For example CLEAR03 gives index 3 and loads "ClearStory03"; the single "0"
 					// prefix limits names to 1..9.
-					int index = (int)eScene - (int)eSCENE_LIST.CLEAR01 + 1;
+					int index = eScene - eSCENE_LIST.CLEAR01 + 1;
 					SceneManager.LoadScene("ClearStory0" + index.ToString());
 				}
 				break;
@@ -367,7 +367,7 @@ public class CommonData : SingletonMonoBehaviour<CommonData>
 			case eSCENE_LIST.OMAKE05:   // おまけ５
 			case eSCENE_LIST.OMAKE06:   // おまけ６
 				{
-					int index = (int)eScene - (int)eSCENE_LIST.OMAKE01 + 1;
+					int index = eScene - eSCENE_LIST.OMAKE01 + 1;
 					SceneManager.LoadScene("OmakeStory0" + index.ToString());
 				}
 				break;

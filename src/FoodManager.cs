@@ -61,7 +61,7 @@ public class FoodManager : MonoBehaviour
 			{
 				// Collider i stands for type COOK1 + i, so m_ColiderList must follow the food enum
 				// order; a collider whose food is held stays as it was.
-				ItemData val = foodList.Find(value => (int)value.m_Type == ((int)ItemData.eTYPE_LIST.COOK1 + i));
+				ItemData val = foodList.Find(value => value.m_Type == ItemData.eTYPE_LIST.COOK1 + i);
 				if (val == null)
 				{
 					m_ColiderList[i].enabled = true;

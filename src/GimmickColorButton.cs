@@ -54,11 +54,11 @@ public class GimmickColorButton : GimmickBase, IPointerClickHandler
 	protected override bool IsSuc()
 	{
 		// 設定されているスコアを判定
-		int setAns = m_ChangeTexList[0].m_NowNo * (int)1000;
+		int setAns = m_ChangeTexList[0].m_NowNo * 1000;
 		// Combines the four current numbers as decimal digits, so each m_NowNo must stay 0–9; e.g.
 		// 3,1,4,2 gives 3142, compared with m_AnsNo.
-		setAns += m_ChangeTexList[1].m_NowNo * (int)100;
-		setAns += m_ChangeTexList[2].m_NowNo * (int)10;
+		setAns += m_ChangeTexList[1].m_NowNo * 100;
+		setAns += m_ChangeTexList[2].m_NowNo * 10;
 		setAns += m_ChangeTexList[3].m_NowNo;
 		
 		// 正解の順番でボタンを押してなおかつ設定されているスコアの値が正しいか判定

@@ -210,7 +210,7 @@ public class GimmickMouseManager : GimmickBase, IPointerClickHandler
 				}
 
 				//食べ物を生成して表示
-				int nSetNum = (int)selectItem.m_Type - (int)ItemData.eTYPE_LIST.COOK1;
+				int nSetNum = selectItem.m_Type - ItemData.eTYPE_LIST.COOK1;
 				GameObject foodGm = Instantiate(m_FoodPrefabList[nSetNum]);
 				foodGm.transform.SetParent(mouse.m_FoodPos.transform, false);
 			}

@@ -116,7 +116,7 @@ public class GotoClearStory : MonoBehaviour
                         }
 
                         //シーン移動
-                        m_CommonData.ChangeScene((CommonData.eSCENE_LIST)((int)CommonData.eSCENE_LIST.OMAKE01 + m_StageNo - 1));
+                        m_CommonData.ChangeScene(CommonData.eSCENE_LIST.OMAKE01 + m_StageNo - 1);
                     }
                     else
                     {
@@ -127,7 +127,7 @@ public class GotoClearStory : MonoBehaviour
                         }
 
                         //シーン移動
-                        m_CommonData.ChangeScene((CommonData.eSCENE_LIST)((int)CommonData.eSCENE_LIST.CLEAR01 + m_StageNo - 1));
+                        m_CommonData.ChangeScene(CommonData.eSCENE_LIST.CLEAR01 + m_StageNo - 1);
                     }
                     m_eStep = eSTEP_LIST.NONE;
                 }

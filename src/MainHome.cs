@@ -493,7 +493,7 @@ public class MainHome : MonoBehaviour, IPointerClickHandler {
 	// 会話シーンへ
 	public void ChangeScene( int no ) {
 		// Window scenes must be consecutive in the enum. For example, no = 3 gives STAGE01 + 2.
-		m_eNextScene = ( CommonData.eSCENE_LIST )( CommonData.eSCENE_LIST.STAGE01 + ( no - 1 ) );
+		m_eNextScene = CommonData.eSCENE_LIST.STAGE01 + ( no - 1 );
 
 		m_eStep = eSTEP_LIST.FADE_OUT;
 

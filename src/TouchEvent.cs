@@ -117,7 +117,7 @@ public class TouchEvent : MonoBehaviour
                 m_eStep = eSTEP_LIST.FADE_WAIT;
                 break;
             case eSTEP_LIST.FADE_WAIT:
-                float d = ((float)m_FadeTime / 5.0f);
+                float d = m_FadeTime / 5.0f;
                 if (d < 0.0f)
                 {
                     d = 0.0f;
