@@ -159,14 +159,11 @@ public class AdMob : SingletonMonoBehaviour<AdMob>
 		/// <summary>
 		/// ユニット名
 		/// </summary>
-		string unit_name = string.Empty;
+		string unit_name = "YOUR_BANNER_AD_UNIT_ID";
 		/// <summary>
 		/// AdSize
 		/// </summary>
 		AdSize ad_size = AdSize.Banner;
-
-		unit_name = "YOUR_BANNER_AD_UNIT_ID";
-		ad_size = AdSize.Banner;
 
 		// A new BannerView is made on every request, including each retry after a failure; the
 		// one before is destroyed first.

@@ -655,8 +655,7 @@ public class CommonData : SingletonMonoBehaviour<CommonData>
 	public HintData GetHintData(int checkPoint)
 	{
 		// Returns the first match, or null if no hint has this checkpoint.
-		HintData myObj = m_HintList.Find(val => val.m_CheckPoint == checkPoint);
-		return myObj;
+		return m_HintList.Find(val => val.m_CheckPoint == checkPoint);
 	}
 
 	//言語フォルダの取得
@@ -699,10 +698,9 @@ public class CommonData : SingletonMonoBehaviour<CommonData>
 		image.sprite = sprite;
 
 		sprite = Resources.Load<Sprite>(myPath + button.spriteState.pressedSprite.texture.name);
-		SpriteState state = new SpriteState();
 		// SpriteState is a struct; it is copied, changed and assigned back so the button takes the
 		// change.
-		state = button.spriteState;
+		SpriteState state = button.spriteState;
 		state.pressedSprite = sprite;
 		button.spriteState = state;
     }

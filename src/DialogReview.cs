@@ -114,18 +114,15 @@ public class DialogReview : MonoBehaviour
 			// The pressed sprite is swapped too; the button must already have a pressed sprite
 			// assigned or this fails.
 			img = Resources.Load<Sprite>(folder_name + m_ButtonReview.spriteState.pressedSprite.texture.name);
-			SpriteState state;
-			state = new SpriteState();
 			// SpriteState is a struct, so it is copied, edited, and assigned back for the change
 			// to apply.
-			state = m_ButtonReview.spriteState;
+			SpriteState state = m_ButtonReview.spriteState;
 			state.pressedSprite = img;
 			m_ButtonReview.spriteState = state;
 
 			if (m_ButtonBack)
 			{
 				img = Resources.Load<Sprite>(folder_name + m_ButtonBack.spriteState.pressedSprite.texture.name);
-				state = new SpriteState();
 				state = m_ButtonBack.spriteState;
 				state.pressedSprite = img;
 				m_ButtonBack.spriteState = state;
@@ -133,7 +130,6 @@ public class DialogReview : MonoBehaviour
 			if (m_ButtonRequest)
 			{
 				img = Resources.Load<Sprite>(folder_name + m_ButtonRequest.spriteState.pressedSprite.texture.name);
-				state = new SpriteState();
 				state = m_ButtonRequest.spriteState;
 				state.pressedSprite = img;
 				m_ButtonRequest.spriteState = state;

@@ -52,15 +52,13 @@ public class DialogYesNo : MonoBehaviour
             sp = Resources.Load<Sprite>( _texFolder + m_ButtonYes.spriteState.pressedSprite.texture.name );
             // SpriteState is a struct, so it is copied, edited and assigned back; editing
             // m_ButtonYes.spriteState in place would not take effect.
-            SpriteState _spriteState = new SpriteState();
-            _spriteState = m_ButtonYes.spriteState;
+            SpriteState _spriteState = m_ButtonYes.spriteState;
             _spriteState.pressedSprite = sp;
             m_ButtonYes.spriteState = _spriteState;
 
             if ( m_ButtonNo )
             {
                 sp = Resources.Load<Sprite>( _texFolder + m_ButtonNo.spriteState.pressedSprite.texture.name );
-                _spriteState = new SpriteState();
                 _spriteState = m_ButtonNo.spriteState;
                 _spriteState.pressedSprite = sp;
                 m_ButtonNo.spriteState = _spriteState;

@@ -92,17 +92,15 @@ public class GimmickScore : GimmickBase, IPointerClickHandler
 		// 左
 		int scoreLeft = m_Ans / 100;
 		// 中
-		int scoreCenter = m_Ans % 100;
 		// m_Ans is read as three decimal digits, left/centre/right; e.g. 241 gives left 2, centre
 		// 4, right 1.
-		int tmpCenter = scoreCenter / 10;
-		scoreCenter %= 10;
+		int scoreCenter = m_Ans % 100 / 10;
 		// 右
-		int scoreRight = scoreCenter;
+		int scoreRight = m_Ans % 10;
 
 		// 正解値の判定
 		if (m_BtnStatusList[0] == scoreLeft &&
-			m_BtnStatusList[1] == tmpCenter &&
+			m_BtnStatusList[1] == scoreCenter &&
 			m_BtnStatusList[2] == scoreRight)
 		{
 			// trueに

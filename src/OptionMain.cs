@@ -462,8 +462,7 @@ public class OptionMain : MonoBehaviour {
 	//--------------------------------------------------------.
 	public void ClickButtonGotoHome()
 	{
-		string filePath;
-		filePath = m_CommonData.GetLanguageFolderName() + "Textures/tex_option_home_modoru";
+		string filePath = m_CommonData.GetLanguageFolderName() + "Textures/tex_option_home_modoru";
 		m_Dialog.Show( filePath );
 		m_eDialogState = eDIALOGSTATE_LIST.GOTO_HOME;
 	}

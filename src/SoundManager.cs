@@ -176,15 +176,13 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
     public SoundPlayer PlaySE(eTYPE eType, float fadeinTime = 0.0f)
     {
         SoundPlayer player = null;
-        string _name = string.Empty;
-        bool _loop = false;
 
         // なんのSEを使うか
-        _name = m_SEList[(int)eType].name;
+        string _name = m_SEList[(int)eType].name;
 
         if (_name != string.Empty)
         {
-            player = PlaySE(_name, _loop, fadeinTime);
+            player = PlaySE(_name, false, fadeinTime);
         }
 
         return player;

@@ -146,10 +146,7 @@ public class StageName : MonoBehaviour
                 }
                 else
                 {
-                    float p = 0.0f;
-                    p = m_Time / m_FadeTime;
-
-                    SetAlpha(p);
+                    SetAlpha(m_Time / m_FadeTime);
                 }
                 break;
             case eSTEP_LIST.END:
