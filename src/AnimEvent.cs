@@ -71,11 +71,11 @@ public class AnimEvent : MonoBehaviour {
             case 2:
                 // Includes colliders on inactive children as well, unlike the plain
                 // GetComponentsInChildren overload.
-                BoxCollider2D[] boxcol = GetComponentsInChildren<BoxCollider2D>(true);
+                BoxCollider2D[] boxcols = GetComponentsInChildren<BoxCollider2D>(true);
 
-                foreach (BoxCollider2D boxcols in boxcol)
+                foreach (BoxCollider2D boxcol in boxcols)
                 {
-                    boxcols.enabled = true;
+                    boxcol.enabled = true;
                 }
                 break;
             case 3:

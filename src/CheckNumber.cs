@@ -90,7 +90,7 @@ public class CheckNumber : MonoBehaviour
         {
             case eSTEP_LIST.CHECK:
                 {
-                    bool isFind = false;
+                    bool isMiss = false;
                     // Digits of the answer are matched right to left against the scripts from the
                     // last one; extra leading answer digits are ignored. Example: answer 305 with
                     // three dials needs 3,0,5.
@@ -104,13 +104,13 @@ public class CheckNumber : MonoBehaviour
 
                         if (m_CheckScript[i].m_NowNo != no)
                         {
-                            isFind = true;
+                            isMiss = true;
                             break;
                         }
                     }
 
                     //みつけたら
-                    if (isFind == false)
+                    if (isMiss == false)
                     {
                         //無効化する
                         foreach (GameObject obj in m_SucInvalidList)

@@ -67,18 +67,18 @@ public class FadeBoard : MonoBehaviour
 			}
 			else
 			{
-				float color = 0.0f;		
+				float alpha = 0.0f;		
 				if( m_eType == eTYPE_LIST.FADEIN )
 				{		
 					// Fade in goes from opaque to clear, e.g. time 2 with 0.5 left gives alpha
 					// 0.25.
-					color	= m_Time / m_FadeTime;
+					alpha	= m_Time / m_FadeTime;
 				}
 				else
 				{
-					color	= 1.0f - ( m_Time / m_FadeTime );
+					alpha	= 1.0f - ( m_Time / m_FadeTime );
 				}
-				SetAlpha( color );
+				SetAlpha( alpha );
 			}
 			break;
 		

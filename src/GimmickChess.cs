@@ -43,11 +43,11 @@ public class GimmickChess : GimmickBase, IPointerClickHandler
         var query = m_AnsPosList.Select((value, index) => new { value, index });
 
         //要素数の違う配列同士を比較する時はインデックスを使用する方法
-        foreach (var z in query)
+        foreach (var ans in query)
         {
             // m_ChessDataList needs at least as many entries as m_AnsPosList; extra pieces are not
             // checked.
-            if(z.value != m_ChessDataList[z.index].m_Pos)
+            if(ans.value != m_ChessDataList[ans.index].m_Pos)
             {
                 ret = false;
 
@@ -98,15 +98,15 @@ public class GimmickChess : GimmickBase, IPointerClickHandler
         // Placing a piece does not check whether another piece already occupies that square.
         var query = m_PosColList.Select((value, index) => new { value, index });
 
-        foreach (var z in query)
+        foreach (var square in query)
         {
-            if (z.value == eventData.pointerEnter)
+            if (square.value == eventData.pointerEnter)
             {
                 if(m_NowSelectChess)
                 {
-                    m_NowSelectChess.m_Pos = z.index;
+                    m_NowSelectChess.m_Pos = square.index;
 
-                    m_NowSelectChess.SetPosition(z.value.transform.position);
+                    m_NowSelectChess.SetPosition(square.value.transform.position);
 
                     m_NowSelectChess.SetSelect(false);
 

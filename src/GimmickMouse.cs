@@ -133,10 +133,10 @@ public class GimmickMouse : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 食べ中かどうか
+	/// 食べられる状態か（食べ中でない）
 	/// </summary>
 	/// <returns></returns>
-	public bool IsEat()
+	public bool CanEat()
 	{
 		return m_eStep == eSTEP_LIST.NONE;
 	}

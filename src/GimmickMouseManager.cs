@@ -190,7 +190,7 @@ public class GimmickMouseManager : GimmickBase, IPointerClickHandler
 			GimmickMouse mouse = m_MouseList.Find(val => val && val.gameObject == parentObj);
 
 			//食べ中じゃない、且つある程度入力チェックに通った場合
-			if(!IsEating() && (mouse && mouse.IsEat()))
+			if(!IsEating() && (mouse && mouse.CanEat()))
 			{
 				//食べ物である判定かつ、食べ更新を開始
 				bool bSuc = false;
@@ -227,7 +227,7 @@ public class GimmickMouseManager : GimmickBase, IPointerClickHandler
 		foreach (GimmickMouse mouse in m_MouseList)
 		{
 			//動作中判定出たらbreak
-			if (!mouse.IsEat())
+			if (!mouse.CanEat())
 			{
 				bIsEating = true;
 				break;

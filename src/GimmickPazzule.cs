@@ -77,10 +77,10 @@ public class GimmickPazzule : GimmickBase, IPointerClickHandler
             m_RendererList.Add(obj.GetComponent<SpriteRenderer>());
         }
 
-        var check = GameObject.FindGameObjectWithTag("Common");
-        if (check)
+        var commonObj = GameObject.FindGameObjectWithTag("Common");
+        if (commonObj)
         {
-            var common = check.GetComponent<CommonData>();
+            var common = commonObj.GetComponent<CommonData>();
         
             common.ChangeSpriteTex("Textures/icon/", m_ResetButton);
 
@@ -163,9 +163,9 @@ public class GimmickPazzule : GimmickBase, IPointerClickHandler
 
         // A foreach over a 2D array walks row-major, so value counts 0..7 across the first eight
         // cells; the ninth cell is not checked.
-        foreach(var array in m_PosList)
+        foreach(var cell in m_PosList)
         {
-            if(array!=value)
+            if(cell!=value)
             {
                 ret = false;
             }

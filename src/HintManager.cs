@@ -35,24 +35,24 @@ public class HintManager : MonoBehaviour
     public void Check(string point)
     {
 		// Only ids of the form "id_count_part" are handled; any other shape is ignored.
-		string[] tmp = point.Split('_');
-		if (tmp.Length == 3)
+		string[] parts = point.Split('_');
+		if (parts.Length == 3)
 		{
 			m_MultiCheckPointList.Add(point);
-			bool check = false;
+			bool isMissing = false;
 			// The id is recorded only once every part 0 to count-1 has been seen, e.g. "3_2_0" and
 			// "3_2_1" both record 3.
-			for (int max = int.Parse(tmp[1]), i = 0; i < max; i++)
+			for (int max = int.Parse(parts[1]), i = 0; i < max; i++)
 			{
-				int index = m_MultiCheckPointList.IndexOf(tmp[0] + "_" + tmp[1] + "_" + i.ToString());
+				int index = m_MultiCheckPointList.IndexOf(parts[0] + "_" + parts[1] + "_" + i.ToString());
 				if (index < 0)
 				{
-					check = true;
+					isMissing = true;
 				}
 			}
-			if (!check)
+			if (!isMissing)
 			{
-				int id = int.Parse(tmp[0]);
+				int id = int.Parse(parts[0]);
 				Check(id);
 			}
 			
@@ -61,11 +61,11 @@ public class HintManager : MonoBehaviour
 
     public void Check(int point)
     {
-        int index = m_NowCheckPointList.Find(val =>
+        int found = m_NowCheckPointList.Find(val =>
          {
              return (val == point);
          });
-        if (index <= 0)
+        if (found <= 0)
         {
             m_NowCheckPointList.Add(point);
         }

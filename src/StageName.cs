@@ -53,9 +53,9 @@ public class StageName : MonoBehaviour
 
     // Use this for initialization
     void Start () {
-        SpriteRenderer[] sl = GetComponentsInChildren<SpriteRenderer>();
+        SpriteRenderer[] renderers = GetComponentsInChildren<SpriteRenderer>();
 
-        m_RedererList = new List<SpriteRenderer>(sl);
+        m_RedererList = new List<SpriteRenderer>(renderers);
 
         GameObject commonObj = GameObject.FindGameObjectWithTag("Common");
         if (commonObj)
@@ -80,11 +80,11 @@ public class StageName : MonoBehaviour
         }
 
         //CanvasにCameraセット
-        Canvas cnss = GetComponentInChildren<Canvas>();
-        GameObject mc = GameObject.Find("Main Camera");
-        if (mc && cnss)
+        Canvas canvas = GetComponentInChildren<Canvas>();
+        GameObject cameraObj = GameObject.Find("Main Camera");
+        if (cameraObj && canvas)
         {
-            cnss.worldCamera = mc.GetComponentInChildren<Camera>();
+            canvas.worldCamera = cameraObj.GetComponentInChildren<Camera>();
         }
 
         m_CharaManager = FindObjectOfType<CharaManager>();
