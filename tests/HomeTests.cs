@@ -6,7 +6,7 @@ using Scene = CommonData.eSCENE_LIST;
 using Window = CommonData.eWINDOW_STATE_LIST;
 
 /// <summary>
-/// Jobs 1 to 6: the title, the home screen, the ending, the review dialog and the gallery, and
+/// The title, the home screen, the ending, the review dialog and the gallery, and
 /// the rules they rest on. The scenes the home leads to are built here from the game's classes;
 /// the common object and the sound manager come along from Home.
 /// </summary>

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Options, ads, saving, sound and language (jobs 14 to 25), over a running stage with the "Option"
+/// Options, ads, saving, sound and language, over a running stage with the "Option"
 /// scene built as the scene holds it and opened by the option button.
 /// </summary>
 public class OptionTests : GameTest

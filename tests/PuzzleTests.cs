@@ -6,7 +6,7 @@ using UnityEngine.Events;
 using Xunit;
 
 /// <summary>
-/// Job 12: each puzzle stands on the first background of stage 1 as its scene holds it, is solved by
+/// Each puzzle stands on the first background of stage 1 as its scene holds it, is solved by
 /// taps and then runs its success steps; then the rules that a wrong play meets.
 /// </summary>
 public class PuzzleTests : GameTest
