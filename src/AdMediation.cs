@@ -216,7 +216,7 @@ public class AdMediation : SingletonMonoBehaviour<AdMediation>
 	/// <param name="args"></param>
 	protected void OnAdRewarded(object sender, Reward _args)
 	{
-		DispDebugInfo("Ad" + "Rewarded!!!");
+		DispDebugInfo("AdRewarded!!!");
 		if (_args != null)
 		{
 			Debug.Log("AdRewardedRewardType[" + _args.Type + "]");

@@ -351,8 +351,8 @@ public class ItemManager : MonoBehaviour
 		{
 			// The piece number counts from zero, e.g. CAT_PIECE3 gives 2.
 			int num = data.m_Type - ItemData.eTYPE_LIST.CAT_PIECE1;
-			GameObject o = Instantiate(m_PieceGetEffect);
-			PieceGetEvent script = o.GetComponent<PieceGetEvent>();
+			GameObject effect = Instantiate(m_PieceGetEffect);
+			PieceGetEvent script = effect.GetComponent<PieceGetEvent>();
 			if (script)
 			{
 				script.m_CatPieceManager = m_CatPieceManager;
